@@ -324,22 +324,6 @@ public class ic_z
         form_x_desktop = X_MAX; form_y_desktop = Y_MAX;
         sc_o = i_sc_o; form_o = i_form_o;
 
-        font_o = new System.Drawing.Font(font_org_s, font_org_i);   //  lang_file
-        font_s = font_org_s;
-
-        brush_ox = new System.Drawing.Brush[11];
-        brush_ox[0] = new SolidBrush(Color.FromArgb(255, 255, 255));  //  WLNDXYRGBEP
-        brush_ox[1] = new SolidBrush(Color.FromArgb(224, 224, 224));
-        brush_ox[2] = new SolidBrush(Color.FromKnownColor(KnownColor.Control));
-        brush_ox[3] = new SolidBrush(Color.FromArgb(128, 128, 128));
-        brush_ox[4] = new SolidBrush(Color.FromArgb(0, 0, 0));
-        brush_ox[5] = new SolidBrush(Color.FromArgb(255, 255, 128));
-        brush_ox[6] = new SolidBrush(Color.FromArgb(255, 128, 192));
-        brush_ox[7] = new SolidBrush(Color.FromArgb(128, 255, 128));
-        brush_ox[8] = new SolidBrush(Color.FromArgb(128, 192, 255));
-        brush_ox[9] = new SolidBrush(Color.FromArgb(255, 191, 127));
-        brush_ox[10] = new SolidBrush(Color.FromArgb(192, 128, 255));
-
         //  IDセキュリティー用
         security_a.Add(new ic_data("ZZZZ_PERSON", string.Empty, "S", 2, 0, 8, 8, 1, this));
         security_a.Add(new ic_data("ZZZZ_PASSWORD", string.Empty, "S", 2, 0, 16, 16, 1, this));
@@ -362,6 +346,22 @@ public class ic_z
         sql_o = new ic_sql(this);
         socket_o = new ic_socket();
         sf_o = new System.Drawing.StringFormat();
+        font_o = new System.Drawing.Font(font_org_s, font_org_i);   //  lang_file
+        font_s = font_org_s;
+
+        brush_ox = new System.Drawing.Brush[11];
+        brush_ox[0] = new SolidBrush(Color.FromArgb(255, 255, 255));  //  WLNDXYRGBEP
+        brush_ox[1] = new SolidBrush(Color.FromArgb(224, 224, 224));
+        brush_ox[2] = new SolidBrush(Color.FromKnownColor(KnownColor.Control));
+        brush_ox[3] = new SolidBrush(Color.FromArgb(128, 128, 128));
+        brush_ox[4] = new SolidBrush(Color.FromArgb(0, 0, 0));
+        brush_ox[5] = new SolidBrush(Color.FromArgb(255, 255, 128));
+        brush_ox[6] = new SolidBrush(Color.FromArgb(255, 128, 192));
+        brush_ox[7] = new SolidBrush(Color.FromArgb(128, 255, 128));
+        brush_ox[8] = new SolidBrush(Color.FromArgb(128, 192, 255));
+        brush_ox[9] = new SolidBrush(Color.FromArgb(255, 191, 127));
+        brush_ox[10] = new SolidBrush(Color.FromArgb(192, 128, 255));
+
     }
     //======================================================
     //  OBJECT:  色文字からブラシ
@@ -2037,4 +2037,40 @@ public class ic_z
     {   if (i == i1 || i == i2 || i == i3 || i == I5 || i == i5 || i == i6 || i == i7 || i == i8) return true; return false;    }
     public bool equal(int i, int i1, int i2, int i3, int I5, int i5, int i6, int i7, int i8, int i9)
     {   if (i == i1 || i == i2 || i == i3 || i == I5 || i == i5 || i == i6 || i == i7 || i == i8 || i == i9) return true; return false;    }
+    //======================================================
+    //  ArrayList of char -> string
+    //======================================================
+    public string to_string(System.Collections.ArrayList i_a)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (char c in i_a) sb.Append(c);
+        return sb.ToString();
+    }
+    //======================================================
+    //  I5TIME: job group and step times
+    //======================================================
+    public string jobg_begin_time_s = string.Empty;
+    public string jobg_job_s = string.Empty;
+    public string jobg_begin_job_s = string.Empty;
+    public string jobg_begin_menu_s = string.Empty;
+    public string begin_time_s = string.Empty;
+    public string end_time_s = string.Empty;
+    public int time_send(string i_begin_time_s, string i_job_s, string i_kind_s, string i_msg_s)
+    {
+        return 0;
+    }
+    public int update_time(string i_status_s, string i_msg_s)
+    {
+        return 0;
+    }
+    public int insert_time_log(string i_begin_time_s, string i_job_s, string i_kind_s, string i_name_s)
+    {
+        return 0;
+    }
+    public void cgi_abort(string i_msg_s)
+    {
+    }
+    public void cgi_end()
+    {
+    }
 }
