@@ -288,13 +288,13 @@ public partial class ic_keyboard
                         int o_i = (o_unicode + 1);
                         if ((z.SURROGATE == z.kind_code((char)w_a[o_i])))
                         {
-                            w_a.RemoveAt(o_i++);
+                            w_a.RemoveAt(o_i);
                         }
                         if ((w_a.Count > o_i))
                         {
-                            w_a.RemoveAt(o_i++);
+                            w_a.RemoveAt(o_i);
                         }
-                        for (; (w_a.Count > o_i); o_i++)
+                        for (; (w_a.Count > o_i); )
                         {
                             if ((z.UNION == z.kind_code((char)w_a[o_i])))
                             {
@@ -382,7 +382,7 @@ public partial class ic_keyboard
                     // The cases below keep the screen layout fixed when the new character and the
                     // old one differ in width: a space fills the column left free, or a neighbour
                     // is removed when the new character needs more room.
-                    if (z.HALF == kcd)
+                    if (z.equal(kcd, z.HALF, z.KANA))
                     {
                         // one byte type
                         if (z.HALF == o)
@@ -449,11 +449,10 @@ public partial class ic_keyboard
                     }
                     else
                     {
-                        ///kana character type
+                        ///surrogate pair type
                         if (z.HALF == o)
                         {
-                            // Kana characters are stored as two UTF-16 units here, so the same key
-                            // is stored a second time to take up two slots.
+                            // The pair takes two UTF-16 units, so its low half goes in the next slot.
                             if (-1 == b)
                             {
                                 w_a.Add(i_c);
@@ -1011,7 +1010,7 @@ public partial class ic_keyboard
                     unicode--;
                     // Backspace moves the caret back one character, then does the same work as
                     // Delete at the new position.
-                    form = (form - z.form_length((char)key_a[unicode]));
+                    form = (form - (form_old = z.form_length((char)key_a[unicode])));
                     if ((Char.IsSurrogate((char)key_a[unicode]) && 0 < unicode))
                     {
                         unicode--;
@@ -1023,7 +1022,7 @@ public partial class ic_keyboard
                 // Ctrl+Backspace removes everything before the caret, but not in 'M' or 'N' fields
                 // when that would leave a digit or underscore first.
                 if (((0 == z.find_char(type(unicode), "MN"))
-                    &&
+                    && w_a.Count > unicode &&
                     (('_' == (char)w_a[unicode])
                         ||
                     Char.IsDigit((char)w_a[unicode]))))

@@ -314,7 +314,7 @@ public class ic_listbox : Form {
 
     // The list is placed at the right edge unless it would cover the input column and sits too
     // close below the line.
-    if (z.X_MAX - length_max > column - z.program_o.scroll_y_offset ||
+    if (z.X_MAX - length_max > column - z.program_o.scroll_x_offset ||
         col + 3 < line) {
       x = z.x_font * z.X_MAX - xl;
     } else {

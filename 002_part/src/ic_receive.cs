@@ -52,9 +52,9 @@ public class ic_receive
       return;
     }
 
-    // Only the last address is kept. An exception on an earlier address moves on to the next one,
-    // while an exception on the last one ends the thread.
-    for ( n = 0; n < hostInfo.AddressList.Length; n++ )
+    // The first address is kept, the one a sender sends to. An exception on an earlier address
+    // moves on to the next one, while an exception on the last one ends the thread.
+    for ( n = 0; n < hostInfo.AddressList.Length && null == epLocal; n++ )
     {
       try
       {
@@ -123,6 +123,7 @@ public class ic_receive
         z.receive_computer_name_s = s.Substring( 29, 15 ).Trim();
         z.receive_s               = s.Substring( 44 );
         z.receive_sw_s            = "1";
+        z.sw_beep_udp             = ( 2 == z.sw_beep ? 1 : 0 );
         z.sc_o.timer_udp();
         // Only one accepted message is taken per receive() call. The socket closes after it.
         break;

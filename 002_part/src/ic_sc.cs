@@ -1713,7 +1713,7 @@ public class ic_sc : ScrollableControl
 					// With multi-line records, screen rows are turned into record numbers: for
 					// example line_offset 2 maps rows 1 and 2 to record 1, and rows 3 and 4 to
 					// record 2.
-					line_cnt = (line_cnt + z.program_o.line_offset)
+					line_cnt = (line_cnt + z.program_o.line_offset - 1)
 						/ ((0 < z.program_o.line_offset ? z.program_o.line_offset : 1));
 				}
 
@@ -1902,7 +1902,7 @@ public class ic_sc : ScrollableControl
 				key_down_single(Keys.Enter, false, false, false);
 				return(0);
 			}
-			if(i_x == z.program_o.now_cnt || 0 == i_sw)
+			if(i_i == z.program_o.now_cnt || 0 == i_sw)
 			{
 				return(0);
 			}

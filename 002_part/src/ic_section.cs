@@ -1051,7 +1051,7 @@ set_01:;
         value_s=z.system_s=data_s;
         z.set_db();
         z.title_bar();
-        z.exe_option_s=z.exe_param_s+" "+z.server_name_s+"_"+z.system_s+".i";
+        z.exe_option_s=z.exe_param_s+" "+z.server_name_s+"_"+z.system_s+".I";
         goto set_trace;
       case "_SYSTEM_NAME":
         value_s=z.system_name_s=data_s;
@@ -3091,7 +3091,7 @@ case "INSERT_FILE"              :
     data_s=part.Trim();
     if (""==data_s)
     {
-      type_a.Add(" ");
+      type_a.Add("");
       continue;
     }
 
@@ -3168,6 +3168,7 @@ case "INSERT_FILE"              :
 
     for (k =0 ; k < type_a.Count; k++)
     {
+      if (""==(string)type_a[k]) continue;
       if (z.equal((string)type_a[k]," ","E"))
       {
         data_s=data_s+work_s+
@@ -3808,7 +3809,7 @@ if (i_kind_s=="?")
           {
             int i;
             i=data_s.IndexOf('.');
-            if (i!=-1)
+            if (i!=-1 && i+m+1<data_s.Length)
             {
               if (0<m)
               {

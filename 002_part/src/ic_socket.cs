@@ -135,14 +135,12 @@ public class ic_socket
       }
       else
       {
-        // Each field is fixed width so the receiver can slice it by offset. person_s appears
-        // twice, which makes the header 52 characters plus 128 of message, while ic_receive slices
-        // a 44-character header and takes the remainder as text.
+        // Each field is fixed width so the receiver can slice it by offset: a 44-character header
+        // plus 128 of message.
         s         = z.fix_form_length( z.lang_s,       2 )
                   + z.fix_form_length( z.test_s,       4 )
                   + z.fix_form_length( z.system_s,     8 )
                   + z.fix_form_length( z.job_s,        7 )
-                  + z.fix_form_length( z.person_s,     8 )
                   + z.fix_form_length( z.person_s,     8 )
                   + z.fix_form_length( System.Environment.MachineName.ToUpper(), 15 )
                   + z.set_form_length( i_message_s,  128 )

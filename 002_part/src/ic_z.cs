@@ -1186,7 +1186,7 @@ public class ic_z
         int j = 0;
         //  49998桁を超える分は切り捨てる
         for (i = 0; i_msg_s.Length > i; i++)
-        {    if (49998 < (j + form_length(ref i,i_msg_s[i]))) break;                j += form_length(ref i,i_msg_s[i]);            }
+        {    if (49998 < (j + form_length(i_msg_s[i]))) break;                j += form_length(ref i,i_msg_s[i]);            }
         sql_o.sql_dbo_zzzz("INSERT INTO " + sql_o.m_real_dbo_zzzz() + "_I_ERROR_TABLE("
             + z_insert_name() + ",ZZZZ_JOB,ZZZZ_COMPUTER,ZZZZ_ERROR) "
             + "VALUES("
