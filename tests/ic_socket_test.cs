@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using Xunit;
+
+/// <summary>SERVER_PUT / SERVER_GET / SERVER_BAT of ic_socket.client against the I5SRVC stand-in on 127.0.0.1.</summary>
+public class ic_socket_test : IDisposable
+{
+    string root_s = Path.Combine(Path.GetTempPath(), "i5srvc_" + Guid.NewGuid().ToString("N"));
+    ic_z z = new ic_z();
+    TcpListener listener_o;
+
+    public ic_socket_test()
+    {
+        Directory.CreateDirectory(Path.Combine(root_s, "SYS.I", "TMP"));
+        Directory.CreateDirectory(Path.Combine(root_s, "SYS.I", "BAT"));
+        Directory.CreateDirectory(Path.Combine(root_s, "LOCAL"));
+        z.server_name_s = "localhost";
+        listener_o = ic_srvc.start(root_s, "127.0.0.1", "localhost");
+    }
+
+    public void Dispose()
+    {
+        listener_o.Stop();
+        Directory.Delete(root_s, true);
+    }
+
+    int client(string i_cmd_s, string i_folder_s, string i_file_s)
+    {
+        return z.socket_o.client(i_cmd_s, "JPSYS", "TEST", "SYS", "ZZZZ010101", i_folder_s, i_file_s,
+            z.server_name_s, Path.Combine(root_s, "LOCAL"), z);
+    }
+
+    [Fact]
+    public void a_file_put_to_the_service_comes_back_with_get()
+    {
+        byte[] b = new byte[2500];
+        new Random(1).NextBytes(b);
+        File.WriteAllBytes(Path.Combine(root_s, "LOCAL", "A.BIN"), b);
+        Assert.Equal(0, client("SERVER_PUT", "TMP", "A.BIN"));
+        Assert.Equal(b, File.ReadAllBytes(Path.Combine(root_s, "SYS.I", "TMP", "A.BIN")));
+        File.Delete(Path.Combine(root_s, "LOCAL", "A.BIN"));
+        Assert.Equal(0, client("SERVER_GET", "TMP", "A.BIN"));
+        Assert.Equal(b, File.ReadAllBytes(Path.Combine(root_s, "LOCAL", "A.BIN")));
+    }
+
+    [Fact]
+    public void server_bat_runs_the_script_with_the_job_arguments()
+    {
+        File.WriteAllText(Path.Combine(root_s, "SYS.I", "BAT", "B.SH"), "echo \"$@\" > \"$(dirname \"$0\")/OUT.TXT\"\n");
+        Assert.Equal(0, client("SERVER_BAT", "B.SH", "X Y"));
+        Assert.Equal("JPSYS TEST SYS ZZZZ010101 X Y\n", File.ReadAllText(Path.Combine(root_s, "SYS.I", "BAT", "OUT.TXT")));
+    }
+
+    [Fact]
+    public void a_request_with_another_server_key_is_refused()
+    {
+        File.WriteAllText(Path.Combine(root_s, "SYS.I", "TMP", "C.TXT"), "C");
+        z.server_name_s = "127.0.0.1";
+        Assert.Equal(1, client("SERVER_GET", "TMP", "C.TXT"));
+        Assert.Equal("KEY NG", z.err_s);
+        Assert.False(File.Exists(Path.Combine(root_s, "LOCAL", "C.TXT")));
+    }
+}
