@@ -47,7 +47,7 @@ class I5TIME
 				rc=9;
 				goto L2;
 			}
-			string path_info_s=Environment.GetEnvironmentVariable("PATH_INFO");
+			string path_info_s=Environment.GetEnvironmentVariable("PATH_INFO")+"";
 			if(""!=path_info_s)
 			{
 				cgi_o=new ic_cgi(z);

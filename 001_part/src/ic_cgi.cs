@@ -39,7 +39,7 @@ public class ic_cgi
 			Console.WriteLine(".white,.WHITE{color:black;background:white}");
 			Console.WriteLine(".maroon,.MAROON{color:white;background:maroon}");
 			Console.WriteLine(".red,.RED{color:white;background:red}");
-			Console.WriteLine(".purple,PURPLE{color:white;background:purple}");
+			Console.WriteLine(".purple,.PURPLE{color:white;background:purple}");
 			Console.WriteLine(".fuchsia,.FUCHSIA{color:black;background:fuchsia}");
 			Console.WriteLine(".green,.GREEN{color:white;background:green}");
 			Console.WriteLine(".lime,.LIME{color:black;background:lime}");

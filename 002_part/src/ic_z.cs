@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
@@ -2055,22 +2055,48 @@ public class ic_z
     public string jobg_begin_menu_s = string.Empty;
     public string begin_time_s = string.Empty;
     public string end_time_s = string.Empty;
+    //  BEGIN/END/ERROR of a job group: one line appended to the shared TIME_<system>.TXT
     public int time_send(string i_begin_time_s, string i_job_s, string i_kind_s, string i_msg_s)
     {
-        return 0;
+        return write(server_share_path() + DIR_S + "MESSAGE" + DIR_S + "TIME_" + system_s + ".TXT", "ADD", "UTF-8",
+            "  " + datetime(DateTime.Now, 1) + " " + server_name_s.PadRight(16) + system_s.PadRight(9) + test_s.PadRight(5)
+            + i_job_s.PadRight(11) + "[" + i_kind_s + "] " + i_begin_time_s + " " + i_msg_s);
     }
+    //  status row of job_s (RUN / " " done / ERROR): ERROR first rolls back the failed step's work; commits
     public int update_time(string i_status_s, string i_msg_s)
     {
+        string table_s = sql_o.m_real_dbo_zzzz() + "_I_TIME_TABLE";
+        string where_s = " WHERE ZZZZ_JOB=" + sql_char(job_s) + " AND ZZZZ_REAL_TEST=" + sql_char(test_s);
+        if ("ERROR" == i_status_s) sql_o.sql_close(ROLLBACK, 1);
+        if (0 != sql_o.sql_dbo_zzzz("INSERT INTO " + table_s + "(" + z_insert_name() + ",ZZZZ_JOB,ZZZZ_REAL_TEST) SELECT "
+                + z_insert_value() + "," + sql_char(job_s) + "," + sql_char(test_s) + " " + db_o.from_dual_s
+                + " WHERE NOT EXISTS(SELECT ZZZZ_JOB FROM " + table_s + where_s + ")")
+            || 0 != sql_o.sql_dbo_zzzz("UPDATE " + table_s + " SET ZZZZ_STATUS=" + sql_char(i_status_s)
+                + ",ZZZZ_BEGIN_TIME=" + sql_char(("" == i_status_s || "" == begin_time_s) ? jobg_begin_time_s : begin_time_s)
+                + ",ZZZZ_MESSAGE=" + sql_char(i_msg_s) + "," + z_update("CHANGE", string.Empty) + where_s)) return 5;
+        sql_o.sql_close(COMMIT, 1);
         return 0;
     }
+    //  START/STOP row of a step (Z_ADD = when; STOP carries the step's begin time); commits the step's work
     public int insert_time_log(string i_begin_time_s, string i_job_s, string i_kind_s, string i_name_s)
     {
+        if (0 != sql_o.sql_dbo_zzzz("INSERT INTO " + sql_o.m_real_dbo_zzzz() + "_I_TIME_LOG_TABLE(" + z_insert_name()
+            + ",ZZZZ_JOB,ZZZZ_REAL_TEST,ZZZZ_KIND,ZZZZ_BEGIN_TIME,ZZZZ_NAME) VALUES(" + z_insert_value() + "," + sql_char(i_job_s)
+            + "," + sql_char(test_s) + "," + sql_char(i_kind_s) + "," + sql_char(i_begin_time_s) + "," + sql_char(i_name_s) + ")")) return 5;
+        sql_o.sql_close(COMMIT, 1);
         return 0;
     }
+    //  sw_cgi: 1 <head> written (ic_cgi.begin), 2 <body> opened
     public void cgi_abort(string i_msg_s)
     {
+        if (1 == sw_cgi) { Console.WriteLine("</head><body>"); sw_cgi = 2; }
+        Console.WriteLine("<p class=\"red\">" + i_msg_s + "</p>");
     }
     public void cgi_end()
     {
+        if (0 == sw_cgi) return;
+        if (string.Empty != err_s) cgi_abort(System.Net.WebUtility.HtmlEncode(err_s + " " + err2_s));
+        if (1 == sw_cgi) Console.WriteLine("</head><body>");
+        Console.WriteLine("</body></html>");
     }
 }
