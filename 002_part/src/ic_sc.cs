@@ -733,68 +733,7 @@ public class ic_sc : ScrollableControl
 	// What to check when general documents are updated
 	public int read_etc()
 	{
-		int ix = 0;
-		int version_ix = 0;
-		ic_data data_o = new ic_data();
-
-		// Initialization of switch processing
-		if(z.init_sw() != 0)
-		{
-			return(1);
-		}
-
-		// Initial value file reading
-		if(z.init_fix() != 0)
-		{
-			return(1);
-		}
-
-		// Document compatibility verification 1
-		if(z.program_o.find_name(ref ix, ref data_o, "ZZZZ_VERSION1", z.fix_a) != 0)
-		{
-			z.err_s = "@ZZZZ_VERSION1 NOT FOUND";
-			return(1);
-		}
-
-		// Numerical check
-		if(z.to_int(ref version_ix, data_o.data_s, '+') != 0)
-		{
-			z.err_s = "@ZZZZ_VERSION1 NOT NUMERIC";
-			return(1);
-		}
-
-		// Version check
-		if(version_ix != ic_version.version1)
-		{
-			z.err_s = "@ZZZZ_VERSION1(" + version_ix + ") != " + ic_version.version1 + " UNMATCH";
-			return(1);
-		}
-
-		// Document compatibility verification 2 (skipped for ZZZZ010517 and ZZZZ010537)
-		if("ZZZZ010517" != z.job_s && "ZZZZ010537" != z.job_s)
-		{
-			if(z.program_o.find_name(ref ix, ref data_o, "ZZZZ_VERSION2", z.fix_a) != 0)
-			{
-				z.err_s = "@ZZZZ_VERSION2 NOT FOUND(ZZZZ010517,ZZZZ010537 SKIP)";
-				return(1);
-			}
-
-			// Numerical check
-			if(z.to_int(ref version_ix, data_o.data_s, '+') != 0)
-			{
-				z.err_s = "@ZZZZ_VERSION2 NOT NUMERIC(ZZZZ010517,ZZZZ010537 SKIP)";
-				return(1);
-			}
-
-			// Version check
-			if(version_ix > ic_version.version2)
-			{
-				z.err_s = "@ZZZZ_VERSION2(" + version_ix + ") > " + ic_version.version2
-					+ " UNMATCH(ZZZZ010517,ZZZZ010537 SKIP)";
-				return(1);
-			}
-		}
-		return(0);
+		return z.program_o.read_etc();
 	}
 
 	// --- ic_sc.scroll ---
