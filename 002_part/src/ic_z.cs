@@ -323,10 +323,6 @@ public class ic_z
 
         form_x_desktop = X_MAX; form_y_desktop = Y_MAX;
         sc_o = i_sc_o; form_o = i_form_o;
-
-        //  IDセキュリティー用
-        security_a.Add(new ic_data("ZZZZ_PERSON", string.Empty, "S", 2, 0, 8, 8, 1, this));
-        security_a.Add(new ic_data("ZZZZ_PASSWORD", string.Empty, "S", 2, 0, 16, 16, 1, this));
     }
     //========================================================
     private void set()
@@ -361,6 +357,10 @@ public class ic_z
         brush_ox[8] = new SolidBrush(Color.FromArgb(128, 192, 255));
         brush_ox[9] = new SolidBrush(Color.FromArgb(255, 191, 127));
         brush_ox[10] = new SolidBrush(Color.FromArgb(192, 128, 255));
+
+        //  IDセキュリティー用
+        security_a.Add(new ic_data("ZZZZ_PERSON", string.Empty, "S", 2, 0, 8, 8, 1, this));
+        security_a.Add(new ic_data("ZZZZ_PASSWORD", string.Empty, "S", 2, 0, 16, 16, 1, this));
 
     }
     //======================================================
