@@ -731,10 +731,10 @@ public class ic_sql
       //
       va_s = create((string)table_a[i+ZZZZ_DEFAULT_TYPE],(string)table_a[i+ZZZZ_DEFAULT_LENGTH1],(string)table_a[i+ZZZZ_DEFAULT_LENGTH2]) ;
       // C, C2 and C3 give the column with its create definition, the definition without the name,
-      // and the type written out with its length.
+      // and the type written out with its length, and for a D type also its scale.
       set_table_add(i_a,i_name_s+"C&"+(string)table_a[i+ZZZZ_DATA_NAME],(string)table_a[i+ZZZZ_DATA_NAME]+","+va_s.Substring(1),String.Empty);
       set_table_add(i_a,i_name_s+"C2&"+(string)table_a[i+ZZZZ_DATA_NAME],va_s.Substring(1),String.Empty);
-      set_table_add(i_a,i_name_s+"C3&"+(string)table_a[i+ZZZZ_DATA_NAME],(string)table_a[i+ZZZZ_DEFAULT_TYPE]+(('C'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0]&&'N'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0]&&'V'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0]&&'D'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0])?String.Empty:"("+(string)table_a[i+ZZZZ_DEFAULT_LENGTH1]+('D'!=((string)table_a[i+ZZZZ_DEFAULT_LENGTH1])[0]?String.Empty:","+(string)table_a[i+ZZZZ_DEFAULT_LENGTH2])+")"),String.Empty);
+      set_table_add(i_a,i_name_s+"C3&"+(string)table_a[i+ZZZZ_DATA_NAME],(string)table_a[i+ZZZZ_DEFAULT_TYPE]+(('C'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0]&&'N'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0]&&'V'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0]&&'D'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0])?String.Empty:"("+(string)table_a[i+ZZZZ_DEFAULT_LENGTH1]+('D'!=((string)table_a[i+ZZZZ_DEFAULT_TYPE])[0]?String.Empty:","+(string)table_a[i+ZZZZ_DEFAULT_LENGTH2])+")"),String.Empty);
       //
       // FILE CHECK1,CHECK2,SECTION
       //
@@ -882,9 +882,9 @@ public class ic_sql
                                        (string)table_a[icy+ZZZZ_DEFAULT_LENGTH1],
                                        (string)table_a[icy+ZZZZ_DEFAULT_LENGTH2]) ;
          nm_s = type((string)table_a[icy+ZZZZ_DEFAULT_TYPE]) ;
-         // Work names encode the kind in one letter: the scale for DECIMAL, 0 for INT, F for dates
-         // and FLOAT, X otherwise. Example: AMT as DECIMAL(9,2) gives "W2.AMT".
-         wk2_s = "W"+("DECIMAL"==nm_s?(string)table_a[icy+ZZZZ_DEFAULT_LENGTH2] : "INT"==nm_s?"0":z.equal(nm_s,"DATETIME","DATE","TIMESTAMP")?"F":"FLOAT"==nm_s?"F":"X")+"."+(string)table_a[icy] ;
+         // Work names encode the kind in one letter: the scale for DECIMAL, 0 for INT, E for dates,
+         // F for FLOAT, X otherwise. Example: AMT as DECIMAL(9,2) gives "W2.AMT".
+         wk2_s = "W"+("DECIMAL"==nm_s?(string)table_a[icy+ZZZZ_DEFAULT_LENGTH2] : "INT"==nm_s?"0":z.equal(nm_s,"DATETIME","DATE","TIMESTAMP")?"E":"FLOAT"==nm_s?"F":"X")+"."+(string)table_a[icy] ;
          work_s = work_s+(work_s==String.Empty?String.Empty:",")+wk2_s ;
          data_create_s = create((string)table_a[icy+ZZZZ_DEFAULT_TYPE],(string)table_a[icy+ZZZZ_DEFAULT_LENGTH1],(string)table_a[icy+ZZZZ_DEFAULT_LENGTH2]) ;
          if (String.Empty != (string)table_a[icy+ZZZZ_NO]) {
@@ -1142,8 +1142,8 @@ public class ic_sql
       }
       ig_s = ig_s +"("+i_keys_s+")" ;
       if (0 != sql_usr(ig_s,i_usr_s)) {
-         // Error o1408 from the database is treated as success. Any other failure returns 5.
-         if ("o1408" != z.db_error_s) {
+         // Error O1408 from the database is treated as success. Any other failure returns 5.
+         if ("O1408" != z.db_error_s) {
             return 5 ;
          }
       }
