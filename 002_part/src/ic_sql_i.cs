@@ -1,14 +1,27 @@
 using System;
-using System.Collections;
-public class ic_sql_i
+using System.Data.Common;
+using System.Data.Odbc;
+/// <summary>
+/// DB2 driver (System.Data.Odbc with DB2's CLI/ODBC driver). The data source is z.instance_s: the
+/// DSN, i.e. the database alias cataloged with its server; UID/PWD from the login. Errors "I" + the
+/// native error, DB2's SQLCODE (-204 not found, -556 privilege not held).
+/// </summary>
+public class ic_sql_i : ic_sql_driver
 {
-	private ic_z z;
-	public ic_sql_i(ic_z i_z) { z = i_z; }
-	public int sql(ArrayList a_o, string i_option_s, string i_login_id_s, string i_password_s,
-	               string i_sql_s, string i_file_s, string i_add_s, string i_encoding_s)
+	public ic_sql_i(ic_z i_z) : base(i_z) { }
+	protected override DbConnection connection(string i_login_id_s, string i_password_s)
 	{
-		z.err_s = "SQL NG(RDBMS NOT READY)";
-		return(5);
+		OdbcConnectionStringBuilder b = new OdbcConnectionStringBuilder();
+		b.Dsn = z.instance_s;
+		b["UID"] = i_login_id_s;
+		b["PWD"] = i_password_s;
+		OdbcConnection c = new OdbcConnection(b.ConnectionString);
+		c.ConnectionTimeout = z.timeout_connect;
+		return(c);
 	}
-	public void close(int i_commit) { }
+	protected override string error(Exception e)
+	{
+		OdbcException o = e as OdbcException;
+		return(null == o || 0 == o.Errors.Count ? String.Empty : "I" + o.Errors[0].NativeError);
+	}
 }

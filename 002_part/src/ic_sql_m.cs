@@ -1,14 +1,27 @@
 using System;
-using System.Collections;
-public class ic_sql_m
+using System.Data.Common;
+using System.Data.SqlClient;
+/// <summary>
+/// SQL Server driver (System.Data.SqlClient). Data Source z.server_name_s ("host" or "host,port"),
+/// with "\" + z.instance_s for a named instance; no initial database: the framework names its
+/// databases (I_S_REAL_MAST_ZZZZ.DBO.…) and switches with USE on the same connection. Errors "M" +
+/// SqlException.Number (2714 exists, 208 not found, 3701 cannot drop).
+/// </summary>
+public class ic_sql_m : ic_sql_driver
 {
-	private ic_z z;
-	public ic_sql_m(ic_z i_z) { z = i_z; }
-	public int sql(ArrayList a_o, string i_option_s, string i_login_id_s, string i_password_s,
-	               string i_sql_s, string i_file_s, string i_add_s, string i_encoding_s)
+	public ic_sql_m(ic_z i_z) : base(i_z) { }
+	protected override DbConnection connection(string i_login_id_s, string i_password_s)
 	{
-		z.err_s = "SQL NG(RDBMS NOT READY)";
-		return(5);
+		SqlConnectionStringBuilder b = new SqlConnectionStringBuilder();
+		b.DataSource = z.server_name_s + (String.Empty == z.instance_s ? String.Empty : "\\" + z.instance_s);
+		b.UserID = i_login_id_s;
+		b.Password = i_password_s;
+		b.ConnectTimeout = z.timeout_connect;
+		return(new SqlConnection(b.ConnectionString));
 	}
-	public void close(int i_commit) { }
+	protected override string error(Exception e)
+	{
+		SqlException s = e as SqlException;
+		return(null == s ? String.Empty : "M" + s.Number);
+	}
 }

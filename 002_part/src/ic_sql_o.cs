@@ -1,14 +1,27 @@
 using System;
-using System.Collections;
-public class ic_sql_o
+using System.Data.Common;
+using System.Data.OracleClient;
+/// <summary>
+/// Oracle driver (System.Data.OracleClient, which needs Oracle's client library). Data Source
+/// z.server_name_s + "/" + z.db_o.oracle_s (host[:port]/service: "xe" for O10EX, else "orcl").
+/// OracleClient has no connect timeout setting; pooling is off, since Mono's pool manager throws in its
+/// finalizer at process exit once a pool exists. Errors "O" + OracleException.Code (942, 1418, 1408).
+/// </summary>
+public class ic_sql_o : ic_sql_driver
 {
-	private ic_z z;
-	public ic_sql_o(ic_z i_z) { z = i_z; }
-	public int sql(ArrayList a_o, string i_option_s, string i_login_id_s, string i_password_s,
-	               string i_sql_s, string i_file_s, string i_add_s, string i_encoding_s)
+	public ic_sql_o(ic_z i_z) : base(i_z) { }
+	protected override DbConnection connection(string i_login_id_s, string i_password_s)
 	{
-		z.err_s = "SQL NG(RDBMS NOT READY)";
-		return(5);
+		OracleConnectionStringBuilder b = new OracleConnectionStringBuilder();
+		b.DataSource = z.server_name_s + "/" + z.db_o.oracle_s;
+		b.UserID = i_login_id_s;
+		b.Password = i_password_s;
+		b.Pooling = false;
+		return(new OracleConnection(b.ConnectionString));
 	}
-	public void close(int i_commit) { }
+	protected override string error(Exception e)
+	{
+		OracleException o = e as OracleException;
+		return(null == o ? String.Empty : "O" + o.Code);
+	}
 }
