@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 /// <summary>
-/// Test database: once per run, database i5_test is made anew from 002_part/sql/I5_SYSTEM.sql and I5_TIME.sql for
+/// Test database: once per run, database i5_test is made anew from 002_part/sql/I5_SYSTEM.sql for
 /// system DT (as postgres through su, so the tests run as root), on the PostgreSQL at 127.0.0.1.
 /// </summary>
 public class ic_sql_db
@@ -13,7 +13,7 @@ public class ic_sql_db
 	{
 		string sql_s = Path.Combine(Path.GetDirectoryName(typeof(ic_sql_db).Assembly.Location), "../../../002_part/sql/I5_SYSTEM.sql");
 		Process p = Process.Start(new ProcessStartInfo("bash", "-c \"su postgres -c 'dropdb --if-exists " + DB + " && createdb " + DB
-			+ "' && cat " + sql_s + " " + sql_s.Replace("I5_SYSTEM", "I5_TIME") + " | su postgres -c 'psql -q -v ON_ERROR_STOP=1 -v sys=DT -v real_pw=" + REAL_PW + " -v test_pw=" + TEST_PW
+			+ "' && cat " + sql_s + " | su postgres -c 'psql -q -v ON_ERROR_STOP=1 -v sys=DT -v real_pw=" + REAL_PW + " -v test_pw=" + TEST_PW
 			+ " -d " + DB + "'\"") { UseShellExecute = false });
 		p.WaitForExit();
 		Assert.Equal(0, p.ExitCode);
