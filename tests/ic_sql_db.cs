@@ -3,12 +3,14 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 /// <summary>
-/// Test database: once per run, database i5_test is made anew from 002_part/sql/I5_SYSTEM.sql for
+/// Test database: once per run, database i5_test_<n> is made anew from 002_part/sql/I5_SYSTEM.sql for
 /// system DT (as postgres through su, so the tests run as root), on the PostgreSQL at 127.0.0.1.
 /// </summary>
 public class ic_sql_db
 {
-	public const string REAL_PW = "dt_real_pw", TEST_PW = "dt_test_pw", DB = "i5_test";
+	public const string REAL_PW = "dt_real_pw", TEST_PW = "dt_test_pw";
+	// one database per checkout, so that two checkouts can run their tests at once
+	public static readonly string DB = "i5_test_" + ((uint)typeof(ic_sql_db).Assembly.Location.GetHashCode() % 100000);
 	public ic_sql_db()
 	{
 		string sql_s = Path.Combine(Path.GetDirectoryName(typeof(ic_sql_db).Assembly.Location), "../../../002_part/sql/I5_SYSTEM.sql");

@@ -28,6 +28,8 @@ public class ic_sql
    public string table_name_s = String.Empty ;
    public string table_permission_s = String.Empty ;
    public string user_table_name_s = String.Empty ;
+   // values of the next call's {0}, {1} .. markers (new SQL takes its values as parameters)
+   public ArrayList parameter_a = new ArrayList() ;
    public string usr_s = String.Empty ;
    public string user_s = String.Empty ;
    public string permission_s = String.Empty ;

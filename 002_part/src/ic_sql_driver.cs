@@ -27,12 +27,17 @@ public abstract class ic_sql_driver
 	protected abstract string error(Exception e);
 	/// <summary>Session settings run once after each connect.</summary>
 	protected virtual string open_sql() { return String.Empty; }
+	/// <summary>Marker of parameter i in the SQL text of this provider.</summary>
+	protected virtual string parameter(int i) { return "@p" + i; }
 
 	public int sql(ArrayList a_o, string i_option_s, string i_login_id_s, string i_password_s,
 	               string i_sql_s, string i_file_s, string i_add_s, string i_encoding_s)
 	{
 		int limit = z.sql_limit;
 		z.sql_limit = 0;
+		// values of new SQL: {0}, {1} .. in the text become parameters
+		object[] p_ox = z.sql_o.parameter_a.ToArray();
+		z.sql_o.parameter_a.Clear();
 		a_o.Clear();
 		z.db_record_cnt = z.db_column_cnt = z.db_affected_cnt = 0;
 		z.db_error_s = String.Empty;
@@ -70,6 +75,18 @@ public abstract class ic_sql_driver
 				c.Transaction = t;
 				c.CommandText = i_sql_s;
 				c.CommandTimeout = z.timeout_sql;
+				if(0 < p_ox.Length)
+				{
+					string[] name_sx = new string[p_ox.Length];
+					for(int i = 0; i < p_ox.Length; i++)
+					{
+						DbParameter o = c.CreateParameter();
+						o.ParameterName = name_sx[i] = parameter(i);
+						o.Value = p_ox[i];
+						c.Parameters.Add(o);
+					}
+					c.CommandText = String.Format(i_sql_s, name_sx);
+				}
 				using(DbDataReader r = c.ExecuteReader())
 				{
 					do

@@ -19,6 +19,7 @@ public class ic_sql_i : ic_sql_driver
 		c.ConnectionTimeout = z.timeout_connect;
 		return(c);
 	}
+	protected override string parameter(int i) { return "?"; }
 	protected override string error(Exception e)
 	{
 		OdbcException o = e as OdbcException;

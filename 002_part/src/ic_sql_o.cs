@@ -19,6 +19,7 @@ public class ic_sql_o : ic_sql_driver
 		b.Pooling = false;
 		return(new OracleConnection(b.ConnectionString));
 	}
+	protected override string parameter(int i) { return ":p" + i; }
 	protected override string error(Exception e)
 	{
 		OracleException o = e as OracleException;

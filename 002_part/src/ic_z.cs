@@ -2066,23 +2066,24 @@ public class ic_z
     public int update_time(string i_status_s, string i_msg_s)
     {
         string table_s = sql_o.m_real_dbo_zzzz() + "_I_TIME_TABLE";
-        string where_s = " WHERE ZZZZ_JOB=" + sql_char(job_s) + " AND ZZZZ_REAL_TEST=" + sql_char(test_s);
         if ("ERROR" == i_status_s) sql_o.sql_close(ROLLBACK, 1);
+        sql_o.parameter_a.AddRange(new object[] { job_s, test_s });
         if (0 != sql_o.sql_dbo_zzzz("INSERT INTO " + table_s + "(" + z_insert_name() + ",ZZZZ_JOB,ZZZZ_REAL_TEST) SELECT "
-                + z_insert_value() + "," + sql_char(job_s) + "," + sql_char(test_s) + " " + db_o.from_dual_s
-                + " WHERE NOT EXISTS(SELECT ZZZZ_JOB FROM " + table_s + where_s + ")")
-            || 0 != sql_o.sql_dbo_zzzz("UPDATE " + table_s + " SET ZZZZ_STATUS=" + sql_char(i_status_s)
-                + ",ZZZZ_BEGIN_TIME=" + sql_char(("" == i_status_s || "" == begin_time_s) ? jobg_begin_time_s : begin_time_s)
-                + ",ZZZZ_MESSAGE=" + sql_char(i_msg_s) + "," + z_update("CHANGE", string.Empty) + where_s)) return 5;
+                + z_insert_value() + ",{0},{1} " + db_o.from_dual_s
+                + " WHERE NOT EXISTS(SELECT ZZZZ_JOB FROM " + table_s + " WHERE ZZZZ_JOB={0} AND ZZZZ_REAL_TEST={1})")) return 5;
+        sql_o.parameter_a.AddRange(new object[] { i_status_s.PadRight(1),
+            ("" == i_status_s || "" == begin_time_s) ? jobg_begin_time_s : begin_time_s, i_msg_s.PadRight(1), job_s, test_s });
+        if (0 != sql_o.sql_dbo_zzzz("UPDATE " + table_s + " SET ZZZZ_STATUS={0},ZZZZ_BEGIN_TIME={1},ZZZZ_MESSAGE={2},"
+                + z_update("CHANGE", string.Empty) + " WHERE ZZZZ_JOB={3} AND ZZZZ_REAL_TEST={4}")) return 5;
         sql_o.sql_close(COMMIT, 1);
         return 0;
     }
     //  START/STOP row of a step (Z_ADD = when; STOP carries the step's begin time); commits the step's work
     public int insert_time_log(string i_begin_time_s, string i_job_s, string i_kind_s, string i_name_s)
     {
+        sql_o.parameter_a.AddRange(new object[] { i_job_s, test_s, i_kind_s, i_begin_time_s.PadRight(1), i_name_s.PadRight(1) });
         if (0 != sql_o.sql_dbo_zzzz("INSERT INTO " + sql_o.m_real_dbo_zzzz() + "_I_TIME_LOG_TABLE(" + z_insert_name()
-            + ",ZZZZ_JOB,ZZZZ_REAL_TEST,ZZZZ_KIND,ZZZZ_BEGIN_TIME,ZZZZ_NAME) VALUES(" + z_insert_value() + "," + sql_char(i_job_s)
-            + "," + sql_char(test_s) + "," + sql_char(i_kind_s) + "," + sql_char(i_begin_time_s) + "," + sql_char(i_name_s) + ")")) return 5;
+            + ",ZZZZ_JOB,ZZZZ_REAL_TEST,ZZZZ_KIND,ZZZZ_BEGIN_TIME,ZZZZ_NAME) VALUES(" + z_insert_value() + ",{0},{1},{2},{3},{4})")) return 5;
         sql_o.sql_close(COMMIT, 1);
         return 0;
     }
