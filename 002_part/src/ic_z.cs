@@ -323,10 +323,6 @@ public class ic_z
 
         form_x_desktop = X_MAX; form_y_desktop = Y_MAX;
         sc_o = i_sc_o; form_o = i_form_o;
-
-        //  IDセキュリティー用
-        security_a.Add(new ic_data("ZZZZ_PERSON", string.Empty, "S", 2, 0, 8, 8, 1, this));
-        security_a.Add(new ic_data("ZZZZ_PASSWORD", string.Empty, "S", 2, 0, 16, 16, 1, this));
     }
     //========================================================
     private void set()
@@ -361,6 +357,10 @@ public class ic_z
         brush_ox[8] = new SolidBrush(Color.FromArgb(128, 192, 255));
         brush_ox[9] = new SolidBrush(Color.FromArgb(255, 191, 127));
         brush_ox[10] = new SolidBrush(Color.FromArgb(192, 128, 255));
+
+        //  IDセキュリティー用
+        security_a.Add(new ic_data("ZZZZ_PERSON", string.Empty, "S", 2, 0, 8, 8, 1, this));
+        security_a.Add(new ic_data("ZZZZ_PASSWORD", string.Empty, "S", 2, 0, 16, 16, 1, this));
 
     }
     //======================================================
@@ -2055,22 +2055,49 @@ public class ic_z
     public string jobg_begin_menu_s = string.Empty;
     public string begin_time_s = string.Empty;
     public string end_time_s = string.Empty;
+    //  BEGIN/END/ERROR of a job group: one line appended to the shared TIME_<system>.TXT
     public int time_send(string i_begin_time_s, string i_job_s, string i_kind_s, string i_msg_s)
     {
-        return 0;
+        return write(server_share_path() + DIR_S + "MESSAGE" + DIR_S + "TIME_" + system_s + ".TXT", "ADD", "UTF-8",
+            "  " + datetime(DateTime.Now, 1) + " " + server_name_s.PadRight(16) + system_s.PadRight(9) + test_s.PadRight(5)
+            + i_job_s.PadRight(11) + "[" + i_kind_s + "] " + i_begin_time_s + " " + i_msg_s);
     }
+    //  status row of job_s (RUN / " " done / ERROR): ERROR first rolls back the failed step's work; commits
     public int update_time(string i_status_s, string i_msg_s)
     {
+        string table_s = sql_o.m_real_dbo_zzzz() + "_I_TIME_TABLE";
+        if ("ERROR" == i_status_s) sql_o.sql_close(ROLLBACK, 1);
+        sql_o.parameter_a.AddRange(new object[] { job_s, test_s });
+        if (0 != sql_o.sql_dbo_zzzz("INSERT INTO " + table_s + "(" + z_insert_name() + ",ZZZZ_JOB,ZZZZ_REAL_TEST) SELECT "
+                + z_insert_value() + ",{0},{1} " + db_o.from_dual_s
+                + " WHERE NOT EXISTS(SELECT ZZZZ_JOB FROM " + table_s + " WHERE ZZZZ_JOB={0} AND ZZZZ_REAL_TEST={1})")) return 5;
+        sql_o.parameter_a.AddRange(new object[] { i_status_s.PadRight(1),
+            ("" == i_status_s || "" == begin_time_s) ? jobg_begin_time_s : begin_time_s, i_msg_s.PadRight(1), job_s, test_s });
+        if (0 != sql_o.sql_dbo_zzzz("UPDATE " + table_s + " SET ZZZZ_STATUS={0},ZZZZ_BEGIN_TIME={1},ZZZZ_MESSAGE={2},"
+                + z_update("CHANGE", string.Empty) + " WHERE ZZZZ_JOB={3} AND ZZZZ_REAL_TEST={4}")) return 5;
+        sql_o.sql_close(COMMIT, 1);
         return 0;
     }
+    //  START/STOP row of a step (Z_ADD = when; STOP carries the step's begin time); commits the step's work
     public int insert_time_log(string i_begin_time_s, string i_job_s, string i_kind_s, string i_name_s)
     {
+        sql_o.parameter_a.AddRange(new object[] { i_job_s, test_s, i_kind_s, i_begin_time_s.PadRight(1), i_name_s.PadRight(1) });
+        if (0 != sql_o.sql_dbo_zzzz("INSERT INTO " + sql_o.m_real_dbo_zzzz() + "_I_TIME_LOG_TABLE(" + z_insert_name()
+            + ",ZZZZ_JOB,ZZZZ_REAL_TEST,ZZZZ_KIND,ZZZZ_BEGIN_TIME,ZZZZ_NAME) VALUES(" + z_insert_value() + ",{0},{1},{2},{3},{4})")) return 5;
+        sql_o.sql_close(COMMIT, 1);
         return 0;
     }
+    //  sw_cgi: 1 <head> written (ic_cgi.begin), 2 <body> opened
     public void cgi_abort(string i_msg_s)
     {
+        if (1 == sw_cgi) { Console.WriteLine("</head><body>"); sw_cgi = 2; }
+        Console.WriteLine("<p class=\"red\">" + i_msg_s + "</p>");
     }
     public void cgi_end()
     {
+        if (0 == sw_cgi) return;
+        if (string.Empty != err_s) cgi_abort(System.Net.WebUtility.HtmlEncode(err_s + " " + err2_s));
+        if (1 == sw_cgi) Console.WriteLine("</head><body>");
+        Console.WriteLine("</body></html>");
     }
 }
