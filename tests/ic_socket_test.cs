@@ -61,4 +61,28 @@ public class ic_socket_test : IDisposable
         Assert.Equal("KEY NG", z.err_s);
         Assert.False(File.Exists(Path.Combine(root_s, "LOCAL", "C.TXT")));
     }
+
+    [Fact]
+    public void a_script_puts_a_file_runs_a_batch_and_gets_both_files_back()
+    {
+        z.system_s = "SYS"; z.lang_system_s = "ENSYS"; z.job_s = "ZZZZ010101";
+        z.path_s = Path.Combine(root_s, "LOCAL");
+        File.WriteAllText(Path.Combine(z.path_s, "A.CSV"), "a,b");
+        File.WriteAllText(Path.Combine(root_s, "SYS.I", "BAT", "B.SH"), "echo \"$@\" > \"$(dirname \"$0\")/../TMP/B.TXT\"\n");
+        Assert.True(0 == ic_file_test.run(z, 'J', "SERVER_PUT{A.CSV};", "ERASE_FILE{A.CSV};", "SERVER_BAT{B.SH}{x y};",
+            "SERVER_GET{TMP}{A.CSV};", "SERVER_GET{}{B.TXT};"), z.err_s + z.err3_s);
+        Assert.Equal("a,b", File.ReadAllText(Path.Combine(z.path_s, "A.CSV")));
+        Assert.Equal("ENSYS REAL SYS ZZZZ010101 x y", File.ReadAllText(Path.Combine(z.path_s, "B.TXT")).Trim());
+    }
+
+    [Fact]
+    public void names_with_dot_dot_are_refused_before_anything_runs()
+    {
+        foreach (string s in new[] { "SERVER_GET{TMP}{../A.CSV};", "SERVER_BAT{../B.SH}{};", "EXE{sh}{../x};" })
+        {
+            ic_z z = new ic_z();
+            Assert.Equal(1, ic_file_test.run(z, 'J', s));
+            Assert.Equal("(..) found", z.err_s);
+        }
+    }
 }
