@@ -54,12 +54,12 @@ public class ic_file_test : IDisposable
         Assert.True(0 == run(z, 'F',
             "MAKE_DIR{" + dir_s + "/D1};",
             "CHANGE_DIR{" + dir_s + "};",
-            "WRITE1_OPEN{D1/A.CSV}{}{};",
-            "SET{W_A='x,\"y\"', W_B='z'};",
+            "WRITE1_OPEN{D1/A.CSV}{}{shift_jis};",
+            "SET{W_A='x,\"y\"', W_B='\u3042'};",
             "WRITE1{W_A,W_B};",
             "WRITE1_CLOSE{};",
             "COPY_FILE{D1/B.CSV}{D1/A.CSV};",
-            "READ1_OPEN{D1/B.CSV}{};",
+            "READ1_OPEN{D1/B.CSV}{shift_jis};",
             "READ1_NEXT{W_C,W_D};",
             "READ1_CLOSE{};",
             "IF_FILE{D1/B.CSV}SET{W_F='y'};",
@@ -69,8 +69,9 @@ public class ic_file_test : IDisposable
             "DIR_DIR{};",
             "DIR_DIR_NEXT{W_DD};",
             "ERASE_FILE{D1/A.CSV};"), z.err_s + z.err3_s);
-        Assert.Equal("\"x,\"\"y\"\"\",z", File.ReadAllText(Path.Combine(dir_s, "D1", "B.CSV")).TrimEnd());
-        Assert.Equal("x,\"y\"|z|y", value(z, "W_C") + "|" + value(z, "W_D") + "|" + value(z, "W_F"));
+        Assert.Equal(new byte[] { 0x22, 0x78, 0x2C, 0x22, 0x22, 0x79, 0x22, 0x22, 0x22, 0x2C, 0x82, 0xA0, 0x0A },
+            File.ReadAllBytes(Path.Combine(dir_s, "D1", "B.CSV")));
+        Assert.Equal("x,\"y\"|\u3042|y", value(z, "W_C") + "|" + value(z, "W_D") + "|" + value(z, "W_F"));
         string[] n_sx = { value(z, "W_N1"), value(z, "W_N2") };
         Array.Sort(n_sx);
         Assert.Equal(new[] { "A.CSV", "B.CSV" }, n_sx);
