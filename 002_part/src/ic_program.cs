@@ -619,6 +619,13 @@ public partial class ic_program
 			case "_OUTPUT_COLUMN_COUNT": return output_column_cnt.ToString();
 			case "_FILE_RECORD_COUNT": return file_record_cnt.ToString();
 			case "_FILE_COLUMN_COUNT": return file_column_cnt.ToString();
+			case "_RECEIVE": return z.receive_s;
+			case "_RECEIVE_SW": return z.receive_sw_s;
+			case "_RECEIVE_LANG": return z.receive_lang_s;
+			case "_RECEIVE_SYSTEM": return z.receive_system_s;
+			case "_RECEIVE_JOB": return z.receive_job_s;
+			case "_RECEIVE_PERSON": return z.receive_person_s;
+			case "_RECEIVE_COMPUTER_NAME": return z.receive_computer_name_s;
 		}
 		return null;
 	}
