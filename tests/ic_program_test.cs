@@ -121,3 +121,26 @@ public class ic_program_test
         Assert.Contains("NO_SUCH_COMMAND", z.err_s + z.err3_s);
     }
 }
+
+[Collection("db")]
+public class ic_program_etc_test
+{
+    [Fact]
+    public void read_etc_checks_the_versions_of_the_etc_rows()
+    {
+        ic_z z = ic_sql_db.z_new("P");
+        z.lang(Path.Combine(Path.GetDirectoryName(typeof(ic_sql_db).Assembly.Location), "../../../002_part/"));
+        string set_s = "UPDATE " + z.sql_o.m_real_dbo_zzzz() + "_ETC_TABLE SET ZZZZ_ETC='{1}' WHERE ZZZZ_KEY2='ZZZZ_VERSION{0}'";
+        Assert.Equal(0, z.program_o.read_etc());
+        z.sql_o.sql_dbo_zzzz(string.Format(set_s, 1, 4));
+        Assert.Equal(1, z.program_o.read_etc());
+        Assert.Equal("@ZZZZ_VERSION1(4) != 5 UNMATCH", z.err_s);
+        z.sql_o.sql_dbo_zzzz(string.Format(set_s, 1, ic_version.version1));
+        z.sql_o.sql_dbo_zzzz(string.Format(set_s, 2, ic_version.version2 + 1));
+        Assert.Equal(1, z.program_o.read_etc());
+        Assert.Equal("@ZZZZ_VERSION2(" + (ic_version.version2 + 1) + ") > " + ic_version.version2 + " UNMATCH(ZZZZ010517,ZZZZ010537 SKIP)", z.err_s);
+        z.job_s = "ZZZZ010517";
+        Assert.Equal(0, z.program_o.read_etc());
+        z.sql_o.sql_close(z.ROLLBACK, 0);
+    }
+}

@@ -135,6 +135,12 @@ public class ic_sql
    public int sql(ArrayList a_o,string i_option_s,
                   string i_real_s,string i_usr_s,string i_permission_s,string i_sql_s,
                   string i_file_s,string i_add_s,string i_encording_s) {
+      // LOGIN (SQL_FILE and SQL_FILE2 pass it here) is the user's own login id, or the
+      // administrator when none is set, with no real/test part.
+      if ("LOGIN" == i_usr_s) {
+         i_real_s = String.Empty ;
+         i_usr_s  = String.Empty==z.program_o.login_id_s?z.db_o.admin_s:z.program_o.login_id_s ;
+      }
       // An empty user keeps login_id_s and real_s from the previous call. sql_same relies on this
       // to run under the last login used.
       if (String.Empty != i_usr_s) {
@@ -197,11 +203,11 @@ public class ic_sql
          z.err_s = "SQL NG(RDBMS NOT READY)" ;
          return(5) ;
       }
-      // With no real/test part, the last argument is the password: the LOGIN paths put
-      // login_password_s there. Otherwise the stored REAL or TEST password is decoded under the
-      // key "_PASSWORD_REAL" or "_PASSWORD_TEST".
+      // With no real/test part (a LOGIN login) the password is the user's login_password_s.
+      // Otherwise the stored REAL or TEST password is decoded under the key "_PASSWORD_REAL" or
+      // "_PASSWORD_TEST".
       return sql_d(a_o,i_option_s,login_id_s,
-                   String.Empty==real_s?i_encording_s
+                   String.Empty==real_s?z.program_o.login_password_s
                                 :ic_password.pwddb(real_s=="REAL"?z.password_real_s:z.password_test_s,"_PASSWORD_"+real_s,z,"OUT"), 
                    i_sql_s,i_file_s,i_add_s,i_encording_s);
    }
@@ -1210,6 +1216,12 @@ public class ic_sql
          }
       }
       sql_s = "DROP "+i_kind_s+" "+("M" == z.db_s?table_name_s:i_object_s) ;
+      // PostgreSQL drops a trigger only with its table, looked up here by the trigger's name; none
+      // found is a missing object (42704).
+      if ("P" == z.db_s && "TRIGGER" == i_kind_s) {
+         sql_s = "DO $$DECLARE r RECORD; BEGIN FOR r IN SELECT tgname,tgrelid::regclass AS t FROM pg_trigger WHERE tgname=lower('"
+                 +z.sql_string(i_object_s)+"') LOOP EXECUTE format('DROP TRIGGER %I ON %s',r.tgname,r.t); RETURN; END LOOP; RAISE SQLSTATE '42704'; END$$" ;
+      }
       if ((icx = sql_usr(sql_s,i_usr_s)) != 0) {
          return icx ;
       }
@@ -1338,6 +1350,8 @@ public class ic_sql
          grant_s = "ALL";
       }
       user_s = String.Empty ;
+      // The table's permission group, as grant_all takes it.
+      permission_s = (3 < table_name_s.Length) ? table_name_s.Substring(0,4) : "ZZZZ" ;
       //-------------------
       // LINK TABLE
       // <LnK>
@@ -1366,7 +1380,9 @@ public class ic_sql
          //-------------------
          grant_user("LNK",i_permission_s,String.Empty,i_usr_s) ;
       }     
-      grant(ref icx,i_table_s,grant_revoke_s,grant_s,user_s,i_usr_s) ;
+      if (String.Empty != user_s) {
+         grant(ref icx,i_table_s,grant_revoke_s,grant_s,user_s,i_usr_s) ;
+      }
       if (0 != icx) {
          z.err_s = err_s ;
          z.db_error_s = db_error_s ;

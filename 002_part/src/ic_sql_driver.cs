@@ -19,7 +19,8 @@ public abstract class ic_sql_driver
 	protected ic_z z;
 	// Set where a failed statement aborts the whole transaction: each statement gets its savepoint.
 	protected bool sw_savepoint;
-	private Dictionary<string, DbTransaction> tran_a = new Dictionary<string, DbTransaction>();
+	// Keyed by login id in any case: the databases fold unquoted login names.
+	private Dictionary<string, DbTransaction> tran_a = new Dictionary<string, DbTransaction>(StringComparer.OrdinalIgnoreCase);
 	public ic_sql_driver(ic_z i_z) { z = i_z; }
 	/// <summary>The unopened connection for a login, from the settings in z.</summary>
 	protected abstract DbConnection connection(string i_login_id_s, string i_password_s);
