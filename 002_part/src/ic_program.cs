@@ -202,6 +202,11 @@ public partial class ic_program
 			return(1);
 		}
 		program_ix = start_a.IndexOf(start);
+		// a job's first level: the end of the chain (ic_sc.main, use_job(0)) counts its use
+		if('J' == z.program_c && null == previous_o)
+		{
+			z.sw_use_job = 1;
+		}
 		int end_i = (program_ix + 1 < start_a.Count) ? (int)start_a[program_ix + 1] : z.program_a.Count;
 		job_permission_s = job_permission_default_s;
 
