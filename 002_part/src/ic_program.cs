@@ -222,6 +222,11 @@ public partial class ic_program
 			{
 				string key_s = w_sx[0].ToUpper();
 				string arg_s = (1 < w_sx.Length) ? w_s.Substring(w_s.IndexOf(w_sx[1], 1), w_s.Length - 1 - w_s.IndexOf(w_sx[1], 1)) : String.Empty;
+				if("CLICK" == key_s && null != field_o)
+				{
+					sw_click_i = 1;
+					continue;
+				}
 				script_o = null;
 				list_a = null;
 				if("PROGRAM" == key_s)
@@ -241,11 +246,6 @@ public partial class ic_program
 				else if("END" == key_s) script_o = END;
 				else if("SET" == key_s) list_a = set_a;
 				else if("DATA" == key_s) list_a = data_a;
-				else if("CLICK" == key_s && null != field_o)
-				{
-					sw_click_i = 1;
-					continue;
-				}
 				else
 				{
 					z.err_s = "PROGRAM LINE [" + w_s + "] NG";
@@ -363,9 +363,14 @@ public partial class ic_program
 		return(0);
 	}
 
-	/// <summary>Ends the level: runs its [END] script (errors go to z.err_s as usual).</summary>
+	/// <summary>Ends the level: phase STOP, the pick list hidden, then its [END] script (errors go to z.err_s as usual).</summary>
 	public void end()
 	{
+		now_kind_s = "STOP";
+		if(null != z.listbox_o)
+		{
+			z.listbox_o.clear();
+		}
 		if(String.Empty != END.section_s)
 		{
 			section("END", END);

@@ -1,0 +1,231 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+// Screens of I5MENU on a real form (run under Xvfb), driven through ic_sc's key and mouse handlers.
+public class ic_program_screen_test : IDisposable
+{
+    const BindingFlags PRIVATE = BindingFlags.NonPublic | BindingFlags.Instance;
+    ic_form form_o;
+    ic_sc sc_o;
+    ic_z z;
+
+    void open(string i_text_s)
+    {
+        string path_s = Path.Combine(Path.GetTempPath(), "screen_test_EN.txt");
+        File.WriteAllText(path_s, i_text_s);
+        form_o = new ic_form(new string[] { path_s });
+        form_o.Show();
+        Application.DoEvents();
+        sc_o = (ic_sc)form_o.Controls[0];
+        z = (ic_z)typeof(ic_sc).GetField("z", PRIVATE).GetValue(sc_o);
+        z.sw_focus = z.FOCUS_ON_TO_ON;
+        z.program_o.keyboard_o.caret_set();
+    }
+
+    public void Dispose()
+    {
+        if (null != form_o && !form_o.IsDisposed)
+            form_o.Dispose();
+    }
+
+    void key(Keys i_keys_o)
+    {
+        typeof(ic_sc).GetMethod("key_down", PRIVATE, null, new Type[] { typeof(object), typeof(PreviewKeyDownEventArgs) }, null)
+            .Invoke(sc_o, new object[] { sc_o, new PreviewKeyDownEventArgs(i_keys_o) });
+    }
+
+    void type(string i_s)
+    {
+        foreach (char c in i_s)
+            typeof(ic_sc).GetMethod("key_press", PRIVATE, null, new Type[] { typeof(object), typeof(KeyPressEventArgs) }, null)
+                .Invoke(sc_o, new object[] { sc_o, new KeyPressEventArgs(c) });
+    }
+
+    // a left click in the middle of screen cell (row, column)
+    void click(int i_y, int i_x)
+    {
+        MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, z.x_font * (i_x - 1) + z.x_font / 2 + 1, z.y_font * (i_y - 1) + z.y_font / 2, 0);
+        typeof(ic_sc).GetMethod("mouse_down", PRIVATE).Invoke(sc_o, new object[] { sc_o, e });
+        typeof(ic_sc).GetMethod("mouse_up", PRIVATE).Invoke(sc_o, new object[] { sc_o, e });
+    }
+
+    string value(string i_name_s)
+    {
+        string s = String.Empty;
+        char c = ' ';
+        Assert.Equal(0, z.program_o.set_data(ref s, ref c, i_name_s));
+        return s;
+    }
+
+    string field() { return ((ic_data)z.program_o.now_a[z.program_o.now_cnt]).name_s; }
+
+    // text painted at virtual cell (y, x); the message line is at msg_line, 1
+    string cell(int i_y, int i_x)
+    {
+        foreach (ic_paint p in z.program_o.paint_list_o.paint_a)
+            if (i_y == p.y && i_x == p.x)
+                return p.data_s.Trim();
+        return null;
+    }
+
+    string msg() { return cell(z.program_o.msg_line, 1); }
+
+    const string NOT_S = @"[PROGRAM ORDER NOT]
+[DATA]
+3,2 'Name'
+3,14 NAME{20,0,/}
+ IF{NAME=''} ERROR{Name is required};
+4,14 QTY{5,0,+}
+4,30 PRICE{8,2,+}
+ COMPUTE{TOTAL=QTY*PRICE};
+ MESSAGE{Total computed};
+6,14 TOTAL{10,2,+}
+[CLICK]
+ SET{QTY=1};
+7,14 PIN{4,0,9,*}
+9,14 COLOR{1,0,U}{R,G,B}{}{}Color
+11,14 ENDQ{1,0,9}
+ IF{ENDQ=1} EXIT{_END};
+";
+
+    [Fact]
+    public void not_program_takes_typed_and_clicked_input_runs_scripts_and_ends_by_exit()
+    {
+        open(NOT_S);
+        Assert.Equal("DATA", z.program_o.now_kind_s);
+        Assert.Equal("NAME", field());
+        key(Keys.Tab);                                        // the script refuses an empty name
+        Assert.Equal("NAME", field());
+        Assert.Equal("Name is required", msg());
+        type("Ann"); key(Keys.Tab);
+        type("3"); key(Keys.Tab);
+        click(4, 15);                                         // back to QTY, on the same row
+        Assert.Equal("QTY", field());
+        key(Keys.Tab);
+        type("2.5"); key(Keys.Return);
+        Assert.Equal("Total computed", msg());
+        Assert.Equal("7.5", value("TOTAL"));                  // PRICE's script ran; TOTAL is 'O', so PIN is next
+        Assert.Equal("PIN", field());
+        click(6, 15);                                         // CLICK script of the output field TOTAL
+        Assert.Equal("1", value("QTY"));
+        click(9, 15);                                         // forward to COLOR
+        Assert.Equal("COLOR", field());
+        type("G");
+        Assert.Equal("ENDQ", field());
+        type("1");
+        Assert.Equal(0, z.program_list_o.a.Count);
+    }
+
+    [Fact]
+    public void fin_check_and_check1_refuse_values_and_the_field_stays()
+    {
+        open(NOT_S);
+        type("Ann"); key(Keys.Tab); key(Keys.Tab);
+        type("12."); key(Keys.Tab);                           // fin_check: no number
+        Assert.Equal("PRICE", field());
+        Assert.Equal(String.Empty, value("PRICE"));
+        type("5"); key(Keys.Tab);
+        Assert.Equal("12.5", value("PRICE"));
+        type("1234"); key(Keys.Tab);
+        Assert.Equal("COLOR", field());
+        type("X"); key(Keys.Tab);                             // check1 R,G,B
+        Assert.Equal("COLOR", field());
+        type("B");
+        Assert.Equal("ENDQ", field());
+        Assert.Equal("B", value("COLOR"));
+    }
+
+    [Fact]
+    public void escape_is_refused_unless_allowed_and_then_ends_the_program_from_the_first_field()
+    {
+        open(NOT_S);
+        type("Ann"); key(Keys.Tab);
+        key(Keys.Escape);
+        Assert.Equal("QTY", field());
+        z.program_o.sw_esc = 1;
+        key(Keys.Escape);
+        Assert.Equal("NAME", field());
+        key(Keys.Escape);
+        Assert.Equal(0, z.program_list_o.a.Count);
+    }
+
+    const string INPUT_S = @"[PROGRAM ITEM INPUT]
+[CONTROL 0,0,1]
+[SET]
+3,2 'Code'
+3,8 CODE{4,0,U}
+[DATA]
+0,8 NAME{10,0,/}
+[JUDGE]
+ IF{NAME=''} ERROR{No name};
+[SQL]
+ SET{W_DONE=_START+CODE+NAME};
+";
+
+    [Fact]
+    public void input_program_goes_start_set_data_judge_sql_and_back_to_set()
+    {
+        open(INPUT_S);
+        Assert.Equal("START", z.program_o.now_kind_s);
+        type("1");
+        Assert.Equal("SET", z.program_o.now_kind_s);
+        type("A1"); key(Keys.Tab);
+        Assert.Equal("DATA", z.program_o.now_kind_s);
+        Assert.Equal(4, z.program_o.keyboard_o.caret_line());  // record row 0 is the row after the SET fields
+        key(Keys.Tab);                                        // [JUDGE] refuses: back to DATA
+        Assert.Equal("DATA", z.program_o.now_kind_s);
+        type("Pen"); key(Keys.Tab);
+        Assert.Equal("JUDGE", z.program_o.now_kind_s);
+        type("1"); key(Keys.Return);
+        Assert.Equal("1A1PEN", value("W_DONE"));
+        Assert.Equal("SET", z.program_o.now_kind_s);
+        key(Keys.Left);                                       // to START; change a row that is not there
+        Assert.Equal("START", z.program_o.now_kind_s);
+        type("2"); key(Keys.Tab);
+        Assert.Equal("SET", z.program_o.now_kind_s);
+        Assert.Equal(z.lang_a[z.txt_ng_none], msg());
+        key(Keys.Escape);                                     // Escape is refused on SET
+        Assert.Equal("SET", z.program_o.now_kind_s);
+    }
+
+    const string OUTPUT_S = @"[PROGRAM LIST OUTPUT]
+[CONTROL 1,0,1]
+[LIST 5,1,3,40,1]
+[SET]
+3,2 'Rows'
+3,8 ROWS{2,0,+}
+[DATA]
+0,3 CODE{4,0,/}
+[CLICK]
+ SET{W_PICK=CODE};
+0,10 NAME{10,0,/}
+[SQL]
+ SET{W0I=0};
+ L: COMPUTE{W0I=W0I+1};
+ IF{W0I>ROWS} JUMP{E};
+ SET{W_C='C'+W0I, W_N='Name '+W0I};
+ OUTPUT{W_C,W_N};
+ BACK{L};
+ E: NOP{};
+";
+
+    [Fact]
+    public void output_program_lists_pages_and_a_click_runs_the_row_click_script()
+    {
+        open(OUTPUT_S);
+        Assert.Equal("ROWS", field());
+        type("7"); key(Keys.Tab);
+        Assert.Equal(7, z.program_o.record_max);
+        Assert.Equal(0, z.program_o.now_cnt);                // the mark of record 1
+        key(Keys.Down); type("0");
+        Assert.Equal("C2", value("W_PICK"));
+        key(Keys.F6); key(Keys.F6);
+        Assert.Equal(3, z.program_o.page_now);
+        click(5, 5);                                          // record 7, the only one on page 3
+        Assert.Equal("C7", value("W_PICK"));
+        Assert.Equal("(3/3)", cell(8, 1));
+    }
+}
