@@ -228,4 +228,77 @@ public class ic_program_screen_test : IDisposable
         Assert.Equal("C7", value("W_PICK"));
         Assert.Equal("(3/3)", cell(8, 1));
     }
+
+    const string WIDE_S = @"[PROGRAM WIDE NOT]
+[DATA]
+3,14 A{10,0,/}
+10,70 B{20,0,/}
+30,5 C{10,0,/}
+40,100 D{10,0,/}
+41,2 'Bottom'
+";
+
+    // the caret cell on the screen, and back through offset_y/offset_x
+    void in_view()
+    {
+        ic_program p = z.program_o;
+        int x = p.keyboard_o.caret_column(), y = p.keyboard_o.caret_line();
+        Assert.Equal(0, p.scroll_set(ref x, ref y));
+        Assert.InRange(y, p.fix_top, p.form_y_max - 2);
+        Assert.InRange(x, 1, p.form_x_max);
+        Assert.Equal(p.keyboard_o.caret_line(), y + p.offset_y(y, x));
+        Assert.Equal(p.keyboard_o.caret_column(), x + p.offset_x(y));
+        Assert.Equal(p.scroll_y_offset, sc_o.ybar_o.Value);
+        Assert.Equal(p.scroll_x_offset, sc_o.xbar_o.Value);
+    }
+
+    [Fact]
+    public void a_larger_screen_scrolls_keeps_the_caret_in_view_and_the_bars_in_range()
+    {
+        open(WIDE_S);
+        ic_program p = z.program_o;
+        Assert.Equal(1, p.sw_x_scroll);
+        Assert.Equal(1, p.sw_y_scroll);
+        foreach (Keys k in new Keys[] { Keys.Tab, Keys.Tab, Keys.Tab, Keys.Up, Keys.Tab })
+        {
+            key(k);
+            in_view();
+        }
+        Assert.Equal("D", field());
+        int x = 2, y = 1;                                     // the header row stays
+        Assert.Equal(0, p.scroll_set(ref x, ref y));
+        Assert.Equal(1, y);
+        key(Keys.F6); key(Keys.F6);
+        Assert.Equal(p.y_maximum - p.y_largechange + 1, p.scroll_y_offset);    // F6 stops at the last page
+        foreach (Keys k in new Keys[] { Keys.F8, Keys.F8, Keys.Shift | Keys.F6, Keys.F5, Keys.Shift | Keys.F7 })
+        {
+            key(k);
+            Assert.InRange(sc_o.ybar_o.Value, 0, sc_o.ybar_o.Maximum);
+            Assert.InRange(sc_o.xbar_o.Value, 0, sc_o.xbar_o.Maximum);
+            Assert.Equal(p.scroll_y_offset, sc_o.ybar_o.Value);
+            Assert.Equal(p.scroll_x_offset, sc_o.xbar_o.Value);
+        }
+        type("Z");                                            // typing brings the caret back (ic_sc.scroll)
+        x = p.keyboard_o.caret_column(); y = p.keyboard_o.caret_line();
+        Assert.Equal(0, p.scroll_set(ref x, ref y));
+        Assert.InRange(sc_o.ybar_o.Value, 0, sc_o.ybar_o.Maximum);
+    }
+
+    [Fact]
+    public void a_bounded_list_stops_at_its_last_page_and_an_unbounded_one_wraps()
+    {
+        open(OUTPUT_S);
+        type("7"); key(Keys.Tab);
+        click(8, 20); click(8, 20); click(8, 20);            // the row below the list: next page
+        Assert.Equal(3, z.program_o.page_now);
+        click(4, 20);                                         // the row above it: previous page
+        Assert.Equal(2, z.program_o.page_now);
+        form_o.Dispose();
+        open(OUTPUT_S.Replace("[CONTROL 1,0,1]", "[CONTROL 0,0,1]"));
+        type("7"); key(Keys.Tab);
+        key(Keys.F5);
+        Assert.Equal(3, z.program_o.page_now);
+        key(Keys.F6);
+        Assert.Equal(1, z.program_o.page_now);
+    }
 }

@@ -6,7 +6,8 @@ using System.Windows.Forms;
 /// Screen part of a program level: showing the fields, taking input, phases, lists and scrolling.
 /// Index 0 of set_a is the START choice (INPUT), the record mark (OUTPUT) or a placeholder (NOT);
 /// index 0 of data_a is a placeholder, since ic_sc's click hit test starts at 1. INPUT and OUTPUT
-/// place their [DATA] fields relative to a record of the list (line 0 = the record's first row).
+/// place their [DATA] fields relative to a record of the list (line 0 = the record's first row);
+/// NOT keeps its field rows relative to row 3 (see screen).
 /// </summary>
 public partial class ic_program
 {
@@ -69,6 +70,15 @@ public partial class ic_program
 		judge_a.Add(judge_o);
 		links(set_a);
 		links(data_a);
+		if("NOT" == program_s)
+		{
+			// NOT: one record from row 3, so that ic_sc's click (+1 row in NOT) and scroll formulas,
+			// counted from scroll_y_line_top 2, land on the field's row
+			line_start = 3;
+			line_occurs = column_occurs = 1;
+			for(int i = 1; i < data_a.Count; i++)
+				((ic_data)data_a[i]).line -= line_start;
+		}
 		geometry();
 		paint_all();
 		line_cnt = column_cnt = ("NOT" == program_s) ? 1 : 0;
@@ -136,7 +146,7 @@ public partial class ic_program
 		column_occurs = Math.Max(1, column_occurs);
 		form_max = line_occurs * column_occurs;
 		fix_top = ("NOT" == program_s) ? 2 : line_start;
-		scroll_y_line_top = ("NOT" == program_s) ? -1 : line_start;
+		scroll_y_line_top = fix_top;
 		click_data_top = list_b ? line_start - 1 : 0;
 		click_data_bottom = list_b ? line_start + line_occurs * line_offset : 0;
 		y_extent = Math.Max(y_extent, Math.Max(fixed_i, click_data_bottom));
@@ -148,12 +158,8 @@ public partial class ic_program
 		for(int i = 1; i < data_a.Count; i++)
 		{
 			ic_data d = (ic_data)data_a[i];
-			int y = d.line, x = d.column + d.length0 - 1;
-			if("NOT" != program_s)
-			{
-				y += line_start + (line_occurs - 1) * line_offset;
-				x += (column_occurs - 1) * column_offset;
-			}
+			int y = d.line + line_start + (line_occurs - 1) * line_offset;
+			int x = d.column + d.length0 - 1 + (column_occurs - 1) * column_offset;
 			y_extent = Math.Max(y_extent, y);
 			x_extent = Math.Max(x_extent, x);
 		}
@@ -215,11 +221,8 @@ public partial class ic_program
 		i = data_a.IndexOf(i_data_o);
 		if(0 > i)
 			return(1);
-		if("NOT" != program_s)
-		{
-			o_y += base_y(line_cnt);
-			o_x += base_x(column_cnt);
-		}
+		o_y += base_y(line_cnt);
+		o_x += base_x(column_cnt);
 		return(0);
 	}
 
@@ -820,8 +823,9 @@ public partial class ic_program
 	}
 
 	// ----------------------------------------------------------------------------------------
-	// Scrolling: rows from fix_top to form_y_max-2 scroll by scroll_y_offset and scroll_x_offset;
-	// rows above fix_top and the message line stay.
+	// Scrolling: rows from fix_top (scroll_y_line_top) scroll by scroll_y_offset and scroll_x_offset;
+	// rows above fix_top and the message line stay. The message line covers the last screen row, so
+	// input is kept above it (view); ic_sc.scroll may still put the caret there.
 	// ----------------------------------------------------------------------------------------
 
 	/// <summary>Virtual cell to screen cell; 1 = hidden.</summary>
@@ -836,7 +840,7 @@ public partial class ic_program
 		}
 		io_y -= scroll_y_offset;
 		io_x -= scroll_x_offset;
-		return (io_y < fix_top || io_y > form_y_max - 2) ? 1 : 0;
+		return (io_y < fix_top || io_y > form_y_max - 1) ? 1 : 0;
 	}
 
 	/// <summary>Added to screen row i_y gives the virtual row.</summary>
