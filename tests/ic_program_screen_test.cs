@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Xunit;
 
 // Screens of I5MENU on a real form (run under Xvfb), driven through ic_sc's key and mouse handlers.
+[Collection("db")]
 public class ic_program_screen_test : IDisposable
 {
     const BindingFlags PRIVATE = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -300,5 +301,74 @@ public class ic_program_screen_test : IDisposable
         Assert.Equal(3, z.program_o.page_now);
         key(Keys.F6);
         Assert.Equal(1, z.program_o.page_now);
+    }
+
+    const string T = "I_DT_REAL_WORK_ZZZZ.ZZZZ_ITEM";
+    const string DB_S = @"[PROGRAM MENU NOT]
+[DATA]
+3,2 GO{1,0,9}
+ EXIT{ITEM};
+[PROGRAM ITEM INPUT " + T + @"]
+[CONTROL 0,1,1]
+[LIST 6,1,3,80,1]
+[SET]
+3,2 'Code'
+3,8 CODE{4,0,U}
+[DATA]
+0,2 L_CODE{4,0,U}
+[CLICK]
+ SET{CODE=L_CODE};
+0,8 NAME{20,0,/}
+0,30 PRICE{9,2,+}
+[START]
+ SQL1{SELECT CODE,NAME,PRICE FROM " + T + @" WHERE Z_CANCEL IS NULL ORDER BY 1};
+ L: SQL1_NEXT{W_C,W_N,W_P} JUMP{E};
+ OUTPUT{W_C,W_N,W_P};
+ BACK{L};
+ E: NOP{};
+[SQL]
+ IF{_START=1} PROGRAM{" + T + @"}{CODE}{NAME,PRICE}{2};
+ IF{_START=2} PROGRAM{" + T + @"}{CODE}{NAME,PRICE}{3};
+ IF{_START=3} PROGRAM{" + T + @"}{CODE}{}{1};
+";
+
+    [Fact]
+    public void input_program_adds_refuses_and_changes_rows_of_a_table()
+    {
+        open(DB_S);
+        z.system_s = "DT";
+        z.server_name_s = "127.0.0.1";
+        z.instance_s = ic_sql_db.DB;
+        z.timeout_connect = 5;
+        z.password_real_s = ic_password.pwddb(ic_sql_db.REAL_PW, "_PASSWORD_REAL", z, "IN");
+        z.password_test_s = ic_password.pwddb(ic_sql_db.TEST_PW, "_PASSWORD_TEST", z, "IN");
+        z.set_db_soft("P");
+        z.program_o.job_permission_default_s = z.program_o.job_permission_s = "ZZZZ";
+        Assert.Equal(0, z.sql_o.create_table(T, "CODE,C,4", "NAME,V,20,PRICE,D,9,2", "", "DBO", "CREATE_TABLE1"));
+        Assert.Equal(0, z.sql_o.sql_dbo_zzzz("GRANT SELECT,INSERT,UPDATE ON " + T + " TO I_DT_REAL_INP_ZZZZ"));
+        z.sql_o.sql_close(z.COMMIT, 0);
+        type("1");                                            // EXIT{ITEM}: the INPUT program on a new level
+        Assert.Equal("ITEM", z.program_o.name_s);
+        type("1"); type("A001");                              // add A001
+        Assert.Equal("DATA", z.program_o.now_kind_s);
+        type("One"); key(Keys.Tab); type("1.5"); key(Keys.Tab);
+        type("1"); key(Keys.Return);
+        Assert.Equal(z.lang_a[z.txt_ok_1], msg());
+        Assert.Equal(1, z.program_o.record_max);              // [START] listed it again
+        key(Keys.Tab);                                        // A001 once more
+        Assert.Equal(z.lang_a[z.txt_ng_same], msg());
+        key(Keys.Left); type("2"); type("B001");              // change B001: not there
+        Assert.Equal(z.lang_a[z.txt_ng_none], msg());
+        click(6, 10);                                         // the listed row: change A001
+        Assert.Equal("DATA", z.program_o.now_kind_s);
+        Assert.Equal(new[] { "A001", "ONE", "1.50" }, new[] { value("CODE"), value("NAME"), value("PRICE") });
+        type("Uno"); key(Keys.Tab); key(Keys.Tab);
+        type("1"); key(Keys.Return);
+        Assert.Equal(z.lang_a[z.txt_ok_2], msg());
+        Assert.Equal(0, z.sql_o.sql_dbo_zzzz("SELECT NAME FROM " + T));
+        Assert.Equal("UNO", z.sql_o.sql_a[0]);
+        key(Keys.Left); type("0");                            // START 0 ends ITEM, MENU waits again
+        Assert.Equal("MENU", z.program_o.name_s);
+        Assert.Equal("GO", field());
     }
 }

@@ -48,6 +48,12 @@ public partial class ic_program
 				return(1);
 			}
 		}
+		// a NOT program without fields and texts has nothing to show or wait for: it ends after BEGIN
+		if("NOT" == program_s && 0 == set_a.Count + data_a.Count + text_a.Count)
+		{
+			end_level();
+			return(0);
+		}
 		ic_data w_o;
 		if("INPUT" == program_s)
 		{
