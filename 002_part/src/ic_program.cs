@@ -117,12 +117,19 @@ public partial class ic_program
 	{
 		ArrayList w_a = new ArrayList();
 		w_a.Add(0);
+		bool text_b = false;
 		for(int i = 0; i + 2 < z.program_a.Count; i += 3)
 		{
-			if(0 < i && ((string)z.program_a[i + 2]).Trim().ToUpper().StartsWith("[PROGRAM"))
+			string w_s = ((string)z.program_a[i + 2]).Trim();
+			if(w_s.ToUpper().StartsWith("[PROGRAM"))
 			{
-				w_a.Add(i);
+				// comment lines before the first program belong to it
+				if(text_b)
+					w_a.Add(i);
+				else
+					w_a[0] = i;
 			}
+			text_b = text_b || ("" != w_s && !w_s.StartsWith("*"));
 		}
 		return w_a;
 	}
@@ -176,7 +183,7 @@ public partial class ic_program
 	public int fetch()
 	{
 		ArrayList start_a = program_start();
-		int start = 0;
+		int start = (int)start_a[0];
 		if(null != previous_o && String.Empty != previous_o.next_program_s)
 		{
 			start = program_find(previous_o.next_program_s);
