@@ -13,7 +13,7 @@ public class I5TIME_batch_test
         ic_z z = ic_sql_db.z_new("P");
         string m_s = z.sql_o.m_real_dbo_zzzz();
         foreach (string s in new[] { "DROP TABLE IF EXISTS " + T_S, "CREATE TABLE " + T_S + "(ZZZZ_STEP CHAR(2))",
-            "GRANT ALL ON " + T_S + " TO I_DT_REAL_INP_ZZZZ", "DELETE FROM " + m_s + "_I_MENU_TABLE", "DELETE FROM " + m_s + "_I_PROGRAM_TABLE",
+            "GRANT ALL ON " + T_S + " TO I_DT_REAL_INP_ZZZZ", "DELETE FROM " + m_s + "_I_MENU_TABLE WHERE ZZZZ_MENU1='51'", "DELETE FROM " + m_s + "_I_PROGRAM_TABLE WHERE ZZZZ_JOB LIKE 'ABCD51%'",
             "DELETE FROM " + m_s + "_I_USE_TABLE", "DELETE FROM " + m_s + "_I_TIME_TABLE", "DELETE FROM " + m_s + "_I_TIME_LOG_TABLE" })
             Assert.True(0 == z.sql_o.sql_dbo_zzzz(s), z.err_s);
         for (int i = 1; 3 >= i; i++)
