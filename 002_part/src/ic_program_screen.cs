@@ -21,6 +21,7 @@ public partial class ic_program
 	private ArrayList judge_a = new ArrayList();
 	private string msg_s;          // message shown during this input; null = none
 	private string soft_s = String.Empty;
+	private string title_s = String.Empty;   // _TITLE set by this level's BEGIN
 
 	// Screen after fetch: runs BEGIN, reads the fields that waited for it, paints and arms the first input.
 	private int screen()
@@ -31,7 +32,13 @@ public partial class ic_program
 		JUDGE.name_s = "JUDGE";
 		SQL.name_s = "SQL";
 		END.name_s = "END";
-		if(0 != section("BEGIN", BEGIN))
+		string w_title_s = z.title_s;
+		z.title_s = String.Empty;
+		int rc = section("BEGIN", BEGIN);
+		title_s = z.title_s;
+		if(String.Empty == title_s)
+			z.title_s = w_title_s;
+		if(0 != rc)
 		{
 			return(1);
 		}
@@ -193,7 +200,7 @@ public partial class ic_program
 		}
 		paint_list_o.clear();
 		display(z.person_name_s, 1, 1, 16, 'N');
-		display("[" + (String.Empty != z.title_s ? z.title_s : name_s) + "]", 1, 28, 34, z.head_c);
+		display("[" + (String.Empty != title_s ? title_s : name_s) + "]", 1, 28, 34, z.head_c);
 		foreach(ic_data d in text_a)
 			display(d.data_s, d.line, d.column, d.length0, 'N');
 		if("INPUT" == program_s)
@@ -249,8 +256,13 @@ public partial class ic_program
 
 	private void paint(ic_data i_data_o, string i_s, int i_y, int i_x)
 	{
+		paint(i_data_o, i_s, i_y, i_x, i_data_o.brush_o);
+	}
+
+	private void paint(ic_data i_data_o, string i_s, int i_y, int i_x, System.Drawing.Brush i_brush_o)
+	{
 		if(null != z.sc_o && 0 < i_data_o.length0)
-			paint_list_o.add(text(i_data_o, i_s), i_y, i_x, i_data_o.length0, i_data_o.font_s, i_data_o.font_o, i_data_o.brush_o, z);
+			paint_list_o.add(text(i_data_o, i_s), i_y, i_x, i_data_o.length0, i_data_o.font_s, i_data_o.font_o, i_brush_o, z);
 	}
 
 	private void show(ic_data i_data_o)
@@ -271,7 +283,7 @@ public partial class ic_program
 				ic_data d = (ic_data)data_a[j];
 				int v = r * record_column + j - 1;
 				paint(d, (r < record_max && j - 1 < record_column && v < sql0_a.Count) ? (string)sql0_a[v] : String.Empty,
-					base_y(k % line_occurs + 1) + d.line, base_x(k / line_occurs + 1) + d.column);
+					base_y(k % line_occurs + 1) + d.line, base_x(k / line_occurs + 1) + d.column, r < record_max ? d.brush_o : z.brush('N'));
 			}
 		}
 		display(0 == record_max ? String.Empty : "(" + page_now + "/" + pages() + ")", click_data_bottom, 1, 12, 'N');
@@ -575,13 +587,9 @@ public partial class ic_program
 		ic_data d = now_o;
 		bool esc_b = Keys.Escape == i_keys_o;
 		bool back_b = Keys.Left == i_keys_o || Keys.Up == i_keys_o;
-		if((object)d == set_a[0] && "OUTPUT" == program_s)
-		{
-			string v = d.data_s;
-			d.data_s = String.Empty;
-			show(d);
-			d.data_s = v;
-		}
+		int y, x;
+		if((object)d == set_a[0] && "OUTPUT" == program_s && 0 == place(d, out y, out x))
+			paint(d, String.Empty, y, x, z.brush('N'));      // the mark leaves its record
 		else
 			show(d);
 		// a click on a field before this one: ic_sc moved now_cnt there
@@ -910,6 +918,9 @@ public partial class ic_program
 		paint_page();
 		if("SET" == now_kind_s && 0 == now_cnt && "OUTPUT" == program_s)
 		{
+			int y, x;
+			if(0 == place(now_o, out y, out x))
+				paint(now_o, String.Empty, y, x, z.brush('N'));
 			line_cnt = column_cnt = 1;
 			arm(Keys.None);
 		}
