@@ -486,6 +486,7 @@ public partial class ic_program
 	private void sql_run()
 	{
 		now_kind_s = "SQL";
+		soft_s = String.Empty;
 		int rc = run("SQL", SQL);
 		if(9 == rc)
 			return;
@@ -661,6 +662,7 @@ public partial class ic_program
 					if("INPUT" == program_s)
 					{
 						display_msg(lang(z.txt_xx_1));
+						clear_data();
 						go_set();
 					}
 					else if(now_cnt == next(data_a, 0))
@@ -701,6 +703,7 @@ public partial class ic_program
 				else
 				{
 					display_msg(lang(z.txt_xx_1));
+					clear_data();
 					go_set();
 				}
 				break;
