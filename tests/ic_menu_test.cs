@@ -8,28 +8,11 @@ using Xunit;
 // check: a form starts on an attribute file, then z is set as option() would set it and the chain
 // starts as ic_sc.on_load starts it after the option file.
 [Collection("db")]
-public class ic_menu_test : IDisposable
+public class ic_menu_test : form_test
 {
-    const BindingFlags PRIVATE = BindingFlags.NonPublic | BindingFlags.Instance;
-    ic_form form_o;
-    ic_sc sc_o;
-    ic_z z;
-
-    public void Dispose()
-    {
-        if (null != form_o && !form_o.IsDisposed)
-            form_o.Dispose();
-    }
-
     void open_menu(string i_job_s)
     {
-        string path_s = Path.Combine(Path.GetTempPath(), "menu_test_EN.txt");
-        File.WriteAllText(path_s, "[PROGRAM WAIT NOT]\n[DATA]\n3,2 A{1,0,9}\n");
-        form_o = new ic_form(new string[] { path_s });
-        form_o.Show();
-        Application.DoEvents();
-        sc_o = (ic_sc)form_o.Controls[0];
-        z = (ic_z)typeof(ic_sc).GetField("z", PRIVATE).GetValue(sc_o);
+        open("[PROGRAM WAIT NOT]\n[DATA]\n3,2 A{1,0,9}\n");
         z.program_o.end();
         z.program_list_o.del_last();
         // as option() leaves z for system DT on PostgreSQL
@@ -46,22 +29,9 @@ public class ic_menu_test : IDisposable
         Assert.Equal(0, z.init_fix());
         Assert.True(0 == z.read_program(), z.err_s);
         sc_o.main(Keys.None, false, -1);
-        Assert.True(null != z.program_o, z.err_s + "/" + z.err2_s + "/" + z.err3_s + " c=" + z.program_list_o.a.Count);
+        Assert.True(null != z.program_o, z.err_s);
         z.sw_focus = z.FOCUS_ON_TO_ON;
         z.program_o.keyboard_o.caret_set();
-    }
-
-    void key(Keys i_keys_o)
-    {
-        typeof(ic_sc).GetMethod("key_down", PRIVATE, null, new Type[] { typeof(object), typeof(PreviewKeyDownEventArgs) }, null)
-            .Invoke(sc_o, new object[] { sc_o, new PreviewKeyDownEventArgs(i_keys_o) });
-    }
-
-    void type(string i_s)
-    {
-        foreach (char c in i_s)
-            typeof(ic_sc).GetMethod("key_press", PRIVATE, null, new Type[] { typeof(object), typeof(KeyPressEventArgs) }, null)
-                .Invoke(sc_o, new object[] { sc_o, new KeyPressEventArgs(c) });
     }
 
     [Fact]

@@ -6,45 +6,8 @@ using Xunit;
 
 // Screens of I5MENU on a real form (run under Xvfb), driven through ic_sc's key and mouse handlers.
 [Collection("db")]
-public class ic_program_screen_test : IDisposable
+public class ic_program_screen_test : form_test
 {
-    const BindingFlags PRIVATE = BindingFlags.NonPublic | BindingFlags.Instance;
-    ic_form form_o;
-    ic_sc sc_o;
-    ic_z z;
-
-    void open(string i_text_s)
-    {
-        string path_s = Path.Combine(Path.GetTempPath(), "screen_test_EN.txt");
-        File.WriteAllText(path_s, i_text_s);
-        form_o = new ic_form(new string[] { path_s });
-        form_o.Show();
-        Application.DoEvents();
-        sc_o = (ic_sc)form_o.Controls[0];
-        z = (ic_z)typeof(ic_sc).GetField("z", PRIVATE).GetValue(sc_o);
-        z.sw_focus = z.FOCUS_ON_TO_ON;
-        z.program_o.keyboard_o.caret_set();
-    }
-
-    public void Dispose()
-    {
-        if (null != form_o && !form_o.IsDisposed)
-            form_o.Dispose();
-    }
-
-    void key(Keys i_keys_o)
-    {
-        typeof(ic_sc).GetMethod("key_down", PRIVATE, null, new Type[] { typeof(object), typeof(PreviewKeyDownEventArgs) }, null)
-            .Invoke(sc_o, new object[] { sc_o, new PreviewKeyDownEventArgs(i_keys_o) });
-    }
-
-    void type(string i_s)
-    {
-        foreach (char c in i_s)
-            typeof(ic_sc).GetMethod("key_press", PRIVATE, null, new Type[] { typeof(object), typeof(KeyPressEventArgs) }, null)
-                .Invoke(sc_o, new object[] { sc_o, new KeyPressEventArgs(c) });
-    }
-
     // a left click in the middle of screen cell (row, column)
     void click(int i_y, int i_x)
     {
