@@ -221,7 +221,7 @@ public partial class ic_program
 		ArrayList list_a = null;
 		ic_data field_o = null;
 		int sw_click_i = 0;
-		for(int i = start; i + 2 < end_i + 2 && i < end_i; i += 3)
+		for(int i = start; i < end_i; i += 3)
 		{
 			string line_s = (string)z.program_a[i + 2];
 			string w_s = line_s.Trim();
