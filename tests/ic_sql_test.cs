@@ -139,6 +139,10 @@ public class ic_sql_test
 		z.program_o.login_password_s = ic_sql_db.REAL_PW;
 		Assert.Equal(0, z.sql_o.sql_usr("SELECT ZZZZ_ETC FROM I_DT_REAL_MAST_ZZZZ.ZZZZ_ETC_TABLE WHERE ZZZZ_KEY2='ZZZZ_VERSION1'", "LOGIN"));
 		Assert.Equal(new object[] { "" + ic_version.version1 }, z.sql_o.sql_a.ToArray());
+		// markers of new SQL out of order and repeated, bound by number
+		z.sql_o.parameter_a.AddRange(new object[] { "a", "b" });
+		Assert.Equal(0, z.sql_o.sql_usr("SELECT {1}||{0}||{1}", "LOGIN"));
+		Assert.Equal(new object[] { "bab" }, z.sql_o.sql_a.ToArray());
 		Assert.Equal(5, z.sql_o.sql_usr("SELECT 1 FROM I_DT_REAL_MAST_ZZZZ.ZZZZ_NONE", "LOGIN"));
 		Assert.StartsWith("I", z.db_error_s);
 		z.sql_o.sql_close(z.ROLLBACK, 0);

@@ -127,6 +127,7 @@ class I5TIME
 		}
 		else
 		{
+			jobg_s=z.jobg_job_s=z.job_s;
 			menu0_s=z.job_s.Substring(0,4);
 			menu1_s=z.job_s.Substring(4,2);
 			menu2_s=z.job_s.Substring(6,2);

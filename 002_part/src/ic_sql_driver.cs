@@ -30,6 +30,19 @@ public abstract class ic_sql_driver
 	protected virtual string open_sql() { return String.Empty; }
 	/// <summary>Marker of parameter i in the SQL text of this provider.</summary>
 	protected virtual string parameter(int i) { return "@p" + i; }
+	/// <summary>Adds the values to c as named parameters; returns the SQL with each {i} turned into its marker.</summary>
+	protected virtual string bind(DbCommand c, string i_sql_s, object[] i_ox)
+	{
+		string[] name_sx = new string[i_ox.Length];
+		for(int i = 0; i < i_ox.Length; i++)
+		{
+			DbParameter o = c.CreateParameter();
+			o.ParameterName = name_sx[i] = parameter(i);
+			o.Value = i_ox[i];
+			c.Parameters.Add(o);
+		}
+		return(String.Format(i_sql_s, name_sx));
+	}
 
 	public int sql(ArrayList a_o, string i_option_s, string i_login_id_s, string i_password_s,
 	               string i_sql_s, string i_file_s, string i_add_s, string i_encoding_s)
@@ -77,17 +90,7 @@ public abstract class ic_sql_driver
 				c.CommandText = i_sql_s;
 				c.CommandTimeout = z.timeout_sql;
 				if(0 < p_ox.Length)
-				{
-					string[] name_sx = new string[p_ox.Length];
-					for(int i = 0; i < p_ox.Length; i++)
-					{
-						DbParameter o = c.CreateParameter();
-						o.ParameterName = name_sx[i] = parameter(i);
-						o.Value = p_ox[i];
-						c.Parameters.Add(o);
-					}
-					c.CommandText = String.Format(i_sql_s, name_sx);
-				}
+					c.CommandText = bind(c, i_sql_s, p_ox);
 				using(DbDataReader r = c.ExecuteReader())
 				{
 					do

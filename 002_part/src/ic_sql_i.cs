@@ -1,6 +1,7 @@
 using System;
 using System.Data.Common;
 using System.Data.Odbc;
+using System.Text.RegularExpressions;
 /// <summary>
 /// DB2 driver (System.Data.Odbc with DB2's CLI/ODBC driver). The data source is z.instance_s: the
 /// DSN, i.e. the database alias cataloged with its server; UID/PWD from the login. Errors "I" + the
@@ -19,7 +20,17 @@ public class ic_sql_i : ic_sql_driver
 		c.ConnectionTimeout = z.timeout_connect;
 		return(c);
 	}
-	protected override string parameter(int i) { return "?"; }
+	// ODBC markers are positional: each {i} becomes a "?" bound to value i, in the order the markers stand.
+	protected override string bind(DbCommand c, string i_sql_s, object[] i_ox)
+	{
+		return(Regex.Replace(i_sql_s, @"\{(\d+)\}", m =>
+		{
+			DbParameter o = c.CreateParameter();
+			o.Value = i_ox[int.Parse(m.Groups[1].Value)];
+			c.Parameters.Add(o);
+			return("?");
+		}));
+	}
 	protected override string error(Exception e)
 	{
 		OdbcException o = e as OdbcException;

@@ -2063,6 +2063,7 @@ public class ic_z
             + i_job_s.PadRight(11) + "[" + i_kind_s + "] " + i_begin_time_s + " " + i_msg_s);
     }
     //  status row of job_s (RUN / " " done / ERROR): ERROR first rolls back the failed step's work; commits
+    //  (job_s compared as CHAR(10), so a shorter group code with its trailing blanks finds its row)
     public int update_time(string i_status_s, string i_msg_s)
     {
         string table_s = sql_o.m_real_dbo_zzzz() + "_I_TIME_TABLE";
@@ -2070,11 +2071,11 @@ public class ic_z
         sql_o.parameter_a.AddRange(new object[] { job_s, test_s });
         if (0 != sql_o.sql_dbo_zzzz("INSERT INTO " + table_s + "(" + z_insert_name() + ",ZZZZ_JOB,ZZZZ_REAL_TEST) SELECT "
                 + z_insert_value() + ",{0},{1} " + db_o.from_dual_s
-                + " WHERE NOT EXISTS(SELECT ZZZZ_JOB FROM " + table_s + " WHERE ZZZZ_JOB={0} AND ZZZZ_REAL_TEST={1})")) return 5;
+                + " WHERE NOT EXISTS(SELECT ZZZZ_JOB FROM " + table_s + " WHERE ZZZZ_JOB=CAST({0} AS CHAR(10)) AND ZZZZ_REAL_TEST={1})")) return 5;
         sql_o.parameter_a.AddRange(new object[] { i_status_s.PadRight(1),
             ("" == i_status_s || "" == begin_time_s) ? jobg_begin_time_s : begin_time_s, i_msg_s.PadRight(1), job_s, test_s });
         if (0 != sql_o.sql_dbo_zzzz("UPDATE " + table_s + " SET ZZZZ_STATUS={0},ZZZZ_BEGIN_TIME={1},ZZZZ_MESSAGE={2},"
-                + z_update("CHANGE", string.Empty) + " WHERE ZZZZ_JOB={3} AND ZZZZ_REAL_TEST={4}")) return 5;
+                + z_update("CHANGE", string.Empty) + " WHERE ZZZZ_JOB=CAST({3} AS CHAR(10)) AND ZZZZ_REAL_TEST={4}")) return 5;
         sql_o.sql_close(COMMIT, 1);
         return 0;
     }
@@ -2098,6 +2099,10 @@ public class ic_z
         if (0 == sw_cgi) return;
         if (string.Empty != err_s) cgi_abort(System.Net.WebUtility.HtmlEncode(err_s + " " + err2_s));
         if (1 == sw_cgi) Console.WriteLine("</head><body>");
+        //  the body: the records that the job put out with OUTPUT{..}, one a line, values as given
+        if (null != program_o && 0 < program_o.output_column_cnt)
+            for (int i = 0; i < program_o.sql0_a.Count; i += program_o.output_column_cnt)
+                Console.WriteLine(string.Concat(program_o.sql0_a.GetRange(i, Math.Min(program_o.output_column_cnt, program_o.sql0_a.Count - i)).ToArray()));
         Console.WriteLine("</body></html>");
     }
 }
