@@ -36,6 +36,15 @@ public abstract class form_test : IDisposable
             .Invoke(sc_o, new object[] { sc_o, new PreviewKeyDownEventArgs(i_keys_o) });
     }
 
+    // text painted at virtual cell (y, x); the message line is at msg_line, 1
+    protected string cell(int i_y, int i_x)
+    {
+        foreach (ic_paint p in z.program_o.paint_list_o.paint_a)
+            if (i_y == p.y && i_x == p.x)
+                return p.data_s.Trim();
+        return null;
+    }
+
     protected void type(string i_s)
     {
         foreach (char c in i_s)

@@ -43,6 +43,7 @@ public class ic_menu_test : form_test
         Assert.Equal(1, z.program_o.record_max);                       // ABCD010101 only; the menu row is left out
         Assert.Equal("ABCD010101", (string)z.program_o.sql0_a[0]);
         Assert.Equal("Hello", (string)z.program_o.sql0_a[1]);
+        Assert.Equal("[Demo]", cell(1, 28));                           // the name of the menu's own row
 
         key(Keys.Return);                                               // pick it: _JOB, EXIT{1}
         Assert.True(0 == z.sw_err, z.err_s);
@@ -56,6 +57,7 @@ public class ic_menu_test : form_test
         Assert.Equal('M', z.program_c);
         Assert.Equal("ABCD010100", z.job_s);
         Assert.Equal("MENU", z.program_o.name_s);
+        Assert.Equal("[Demo]", cell(1, 28));
 
         ic_z w = ic_sql_db.z_new("P");
         Assert.Equal(0, w.sql_o.sql_dbo_zzzz("SELECT ZZZZ_USE FROM " + w.sql_o.m_real_dbo_zzzz()

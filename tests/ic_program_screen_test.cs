@@ -26,15 +26,6 @@ public class ic_program_screen_test : form_test
 
     string field() { return ((ic_data)z.program_o.now_a[z.program_o.now_cnt]).name_s; }
 
-    // text painted at virtual cell (y, x); the message line is at msg_line, 1
-    string cell(int i_y, int i_x)
-    {
-        foreach (ic_paint p in z.program_o.paint_list_o.paint_a)
-            if (i_y == p.y && i_x == p.x)
-                return p.data_s.Trim();
-        return null;
-    }
-
     string msg() { return cell(z.program_o.msg_line, 1); }
 
     const string NOT_S = @"[PROGRAM ORDER NOT]
@@ -112,6 +103,25 @@ public class ic_program_screen_test : form_test
         z.program_o.sw_esc = 1;
         key(Keys.Escape);
         Assert.Equal("NAME", field());
+        key(Keys.Escape);
+        Assert.Equal(0, z.program_list_o.a.Count);
+    }
+
+    [Fact]
+    public void exit_from_begin_comes_back_to_the_screen_of_the_level()
+    {
+        open("[PROGRAM P1 NOT]\n[BEGIN]\nEXIT{+1};\n[DATA]\n3,2 A{5,0,/}\n[PROGRAM P2 NOT]\n[BEGIN]\nSET{W_A='x'};\n");
+        Assert.Equal("P1", z.program_o.name_s);                 // P2 had nothing to show and ended
+        Assert.Equal("A", field());
+        type("ab"); key(Keys.Tab);
+        Assert.Equal("AB", value("A").ToUpper());
+    }
+
+    [Fact]
+    public void escape_on_a_list_without_condition_fields_ends_the_program()
+    {
+        open("[PROGRAM L OUTPUT]\n[BEGIN]\nSET{_ESC=1};\n[DATA]\n0,3 C{4,0,/}\n[SQL]\n SET{W_C='C1'};\n OUTPUT{W_C};\n");
+        Assert.Equal(1, z.program_o.record_max);
         key(Keys.Escape);
         Assert.Equal(0, z.program_list_o.a.Count);
     }
@@ -242,10 +252,10 @@ public class ic_program_screen_test : form_test
             Assert.Equal(p.scroll_y_offset, sc_o.ybar_o.Value);
             Assert.Equal(p.scroll_x_offset, sc_o.xbar_o.Value);
         }
-        type("Z");                                            // typing brings the caret back (ic_sc.scroll)
-        x = p.keyboard_o.caret_column(); y = p.keyboard_o.caret_line();
-        Assert.Equal(0, p.scroll_set(ref x, ref y));
-        Assert.InRange(sc_o.ybar_o.Value, 0, sc_o.ybar_o.Maximum);
+        type("Z");                                            // typing brings the caret back (ic_sc.scroll), above the message line
+        in_view();
+        x = 1; y = p.scroll_y_offset + p.form_y_max - 1;      // a scrolled row under the message line is hidden
+        Assert.Equal(1, p.scroll_set(ref x, ref y));
     }
 
     [Fact]
@@ -330,6 +340,12 @@ public class ic_program_screen_test : form_test
         Assert.Equal(z.lang_a[z.txt_ok_2], msg());
         Assert.Equal(0, z.sql_o.sql_dbo_zzzz("SELECT NAME FROM " + T));
         Assert.Equal("UNO", z.sql_o.sql_a[0]);
+        key(Keys.Left); type("1"); type("B002");              // add B002, listed after A001
+        type("Two"); key(Keys.Tab); type("2"); key(Keys.Tab); type("1"); key(Keys.Return);
+        key(Keys.Left); type("3"); type("B002");              // delete B002 by its typed key: its row asks OK?
+        Assert.Equal("JUDGE", z.program_o.now_kind_s);
+        Assert.Equal(new[] { "", "TWO", "2.00" }, new[] { cell(6, 2), cell(6, 8), cell(6, 30) });
+        key(Keys.Left);                                       // back to the keys
         key(Keys.Left); type("0");                            // START 0 ends ITEM, MENU waits again
         Assert.Equal("MENU", z.program_o.name_s);
         Assert.Equal("GO", field());

@@ -23,7 +23,7 @@ public partial class ic_program
 	private string soft_s = String.Empty;
 	private string title_s = String.Empty;   // _TITLE set by this level's BEGIN
 
-	// Screen after fetch: runs BEGIN, reads the fields that waited for it, paints and arms the first input.
+	// Screen after fetch: runs BEGIN, then builds the screen (screen_build).
 	private int screen()
 	{
 		z.sw_program = -1;
@@ -42,10 +42,17 @@ public partial class ic_program
 		{
 			return(1);
 		}
+		// BEGIN went on to another level (EXIT{+1}, EXIT{name}): this screen is built when the chain comes back (main)
 		if(-1 != z.sw_program)
 		{
 			return(0);
 		}
+		return(screen_build());
+	}
+
+	// The rest of screen(): reads the fields that waited for BEGIN, paints and arms the first input.
+	private int screen_build()
+	{
 		for(int i = 0; i + 1 < field_later_a.Count; i += 2)
 		{
 			string w_s = String.Empty;
@@ -559,6 +566,12 @@ public partial class ic_program
 		if(-1 != z.sw_program)
 			return;
 		msg_s = null;
+		if(0 == now_a.Count)
+		{
+			if(0 == screen_build() && -1 == z.sw_program && null == msg_s)
+				display_msg(String.Empty);
+			return;
+		}
 		int click_i = (Keys.None == i_keys_o) ? sw_click : 0;
 		int skip_i = (Keys.None == i_keys_o) ? skip_cnt : 0;
 		sw_click = skip_cnt = 0;
@@ -653,7 +666,12 @@ public partial class ic_program
 					else if(0 < i)
 						now_cnt = i;
 					else
+					{
+						// typed keys: the row shows no value of the list record it is drawn on
+						if("INPUT" == program_s)
+							clear_data();
 						set_end();
+					}
 				}
 				break;
 			case "DATA":
@@ -714,6 +732,12 @@ public partial class ic_program
 	private void mark(Keys i_keys_o, ic_data i_data_o)
 	{
 		int r = record();
+		// with no condition field Escape ends the program, as on the first field
+		if(Keys.Escape == i_keys_o && 0 == next(set_a, 0))
+		{
+			end_level();
+			return;
+		}
 		if(Keys.Escape == i_keys_o || (Keys.Up == i_keys_o && 0 == r))
 		{
 			line_cnt = column_cnt = 0;
@@ -842,7 +866,7 @@ public partial class ic_program
 	// ----------------------------------------------------------------------------------------
 	// Scrolling: rows from fix_top (scroll_y_line_top) scroll by scroll_y_offset and scroll_x_offset;
 	// rows above fix_top and the message line stay. The message line covers the last screen row, so
-	// input is kept above it (view); ic_sc.scroll may still put the caret there.
+	// scrolled rows and the caret are kept above it (view, ic_sc.scroll).
 	// ----------------------------------------------------------------------------------------
 
 	/// <summary>Virtual cell to screen cell; 1 = hidden.</summary>
@@ -857,7 +881,7 @@ public partial class ic_program
 		}
 		io_y -= scroll_y_offset;
 		io_x -= scroll_x_offset;
-		return (io_y < fix_top || io_y > form_y_max - 1) ? 1 : 0;
+		return (io_y < fix_top || io_y > form_y_max - 2) ? 1 : 0;
 	}
 
 	/// <summary>Added to screen row i_y gives the virtual row.</summary>

@@ -754,7 +754,7 @@ public class ic_sc : ScrollableControl
 		{
 			int sw_move = 0;
 			// The caret row is kept in view: scroll up when it is above the offset, or down so it
-			// sits on the last visible row.
+			// sits on the last visible row, the one above the message line.
 			i = z.program_o.keyboard_o.caret_line() - z.program_o.scroll_y_line_top;
 			if(i < 0)
 			{
@@ -766,7 +766,7 @@ public class ic_sc : ScrollableControl
 			}
 			else
 			{
-				i = z.program_o.keyboard_o.caret_line() - z.program_o.form_y_max + 1;
+				i = z.program_o.keyboard_o.caret_line() - z.program_o.form_y_max + 2;
 				if(z.program_o.scroll_y_offset < i)
 				{
 					sw_move = 1;
