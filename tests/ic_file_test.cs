@@ -119,6 +119,9 @@ public class ic_file_test : IDisposable
         Assert.Equal(new byte[] { 0xFF, 0xFE, (byte)'3', 0, (byte)'\n', 0 }, File.ReadAllBytes("W.TXT"));
         Assert.Equal(1, run(z = new ic_z(), 'T', "WRITE1_OPEN{D/W.TXT}{OT}{};"));
         Assert.StartsWith("FILENAME (", z.err_s);
+        Directory.SetCurrentDirectory("/dev");                // a full disk: the buffered line is lost at close
+        Assert.Equal(1, run(z = new ic_z(), 'T', "WRITE1_OPEN{full}{OT}{};", "WRITE1{'4'};", "WRITE1_CLOSE{};"));
+        Assert.StartsWith("write(full)", z.err_s);
     }
 
     [Fact]

@@ -305,10 +305,9 @@ public class ic_program_screen_test : form_test
  IF{_START=3} PROGRAM{" + T + @"}{CODE}{}{1};
 ";
 
-    [Fact]
-    public void input_program_adds_refuses_and_changes_rows_of_a_table()
+    // the test database, as option() would set it
+    void db()
     {
-        open(DB_S);
         z.system_s = "DT";
         z.server_name_s = "127.0.0.1";
         z.instance_s = ic_sql_db.DB;
@@ -317,6 +316,27 @@ public class ic_program_screen_test : form_test
         z.password_test_s = ic_password.pwddb(ic_sql_db.TEST_PW, "_PASSWORD_TEST", z, "IN");
         z.set_db_soft("P");
         z.program_o.job_permission_default_s = z.program_o.job_permission_s = "ZZZZ";
+    }
+
+    [Fact]
+    public void a_pick_list_of_a_query_without_rows_takes_shift_tab_and_up()
+    {
+        open("[PROGRAM P NOT]\n[DATA]\n3,2 B{4,0,/}\n4,2 A{4,0,U}{}{SELECT ZZZZ_KEY2 FROM I_DT_REAL_MAST_ZZZZ.ZZZZ_ETC_TABLE WHERE 1=0}\n");
+        db();
+        type("b"); key(Keys.Tab);
+        Assert.Equal("A", field());
+        Assert.Equal(2, z.listbox_o.sw);                      // the list is shown, with its placeholder row only
+        key(Keys.Shift | Keys.Tab);                           // no listed value to leave with
+        Assert.Equal("A", field());
+        key(Keys.Up);
+        Assert.Equal("B", field());
+    }
+
+    [Fact]
+    public void input_program_adds_refuses_and_changes_rows_of_a_table()
+    {
+        open(DB_S);
+        db();
         Assert.Equal(0, z.sql_o.create_table(T, "CODE,C,4", "NAME,V,20,PRICE,D,9,2", "", "DBO", "CREATE_TABLE1"));
         Assert.Equal(0, z.sql_o.sql_dbo_zzzz("GRANT SELECT,INSERT,UPDATE ON " + T + " TO I_DT_REAL_INP_ZZZZ"));
         z.sql_o.sql_close(z.COMMIT, 0);

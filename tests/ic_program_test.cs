@@ -113,6 +113,18 @@ public class ic_program_test
     }
 
     [Fact]
+    public void a_skipped_link_set_keeps_the_value_and_a_cut_keeps_a_shorter_number()
+    {
+        ic_z z = level("SET{W_A='x'};", "IF{1=2}LINK_SET{W_A}{SELECT * FROM}{T1}{}{};",
+                       "LINK_SET{W_B}{SELECT * FROM}{T2}{}{};", "COMPUTE_CUT{W2_X=3/2};");
+        Assert.True(0 == z.program_o.section("BEGIN", z.program_o.BEGIN), z.err_s + z.err3_s);
+        char c = ' ';
+        Assert.Equal("x", value(z, "W_A", ref c));
+        Assert.Equal("SELECT * FROM T2", value(z, "W_B", ref c).Trim());
+        Assert.Equal("1.5", value(z, "W2_X", ref c));
+    }
+
+    [Fact]
     public void a_script_error_names_the_script_and_fails_the_section()
     {
         ic_z z = level("SET{W_A='a'};", "NO_SUCH_COMMAND{x};");

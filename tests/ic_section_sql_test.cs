@@ -107,6 +107,15 @@ public class ic_section_sql_test
         Assert.Equal("ZZZZ_DATE_EN/M//2024-01-02 03:04:05.678 ZZZZ_DATE_JA/Y//2024-01-02 03:04:05.678 "
             + "ZZZZ_VERSION1/5/2024-01-02 03:04:05.678 ZZZZ_VERSION2/1/2024-01-02 03:04:05.678",
             rows(z, "SELECT K||'/'||V||'/'||AT FROM " + t2_s + " ORDER BY 1"));
+        // an empty name skips a file column; numbers and texts of the file go in as values
+        File.WriteAllText(z.job_s + f_s, "B1\tskip\t2.5\ta{0}'\nB2\tskip\t\t\n");
+        Assert.Equal(0, run(z, "LOGIN_CREATE_TABLE1{" + t2_s + "3}{K,C,4}{N,D,9,2,V,V,10};",
+            "LOGIN_INSERT_FILE{" + t2_s + "3}{K,,N,V}{" + z.job_s + f_s + "}{};"));
+        Assert.Equal("B1/2.50/a{0}' B2/0.00/ ", rows(z, "SELECT K||'/'||N||'/'||V FROM " + t2_s + "3 ORDER BY 1"));
+        File.WriteAllText(z.job_s + f_s, "B3\tskip\tn/a\t\n");
+        Assert.NotEqual(0, run(z, "LOGIN_INSERT_FILE{" + t2_s + "3}{K,,N,V}{" + z.job_s + f_s + "}{};"));
+        Assert.Equal("(n/a) Not Decimal", z.err_s);
+        File.Delete(z.job_s + f_s);
         z.sql_o.sql_close(z.ROLLBACK, 0);
     }
 

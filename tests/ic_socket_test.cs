@@ -76,6 +76,22 @@ public class ic_socket_test : IDisposable
     }
 
     [Fact]
+    public void a_download_that_the_peer_cuts_off_fails_and_leaves_no_file()
+    {
+        TcpListener l = new TcpListener(System.Net.IPAddress.Loopback, 0);
+        l.Start();
+        Socket c = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        c.Connect((System.Net.IPEndPoint)l.LocalEndpoint);
+        Socket s = l.AcceptSocket();
+        s.Send(new byte[] { (byte)'0', (byte)'a', (byte)'b' });   // one block, then the peer closes without the end packet
+        s.Shutdown(SocketShutdown.Send);
+        string f_s = Path.Combine(root_s, "LOCAL", "D.BIN");
+        Assert.Equal(1, z.socket_o.write(c, f_s, z));
+        Assert.False(File.Exists(f_s));
+        c.Close(); s.Close(); l.Stop();
+    }
+
+    [Fact]
     public void names_with_dot_dot_are_refused_before_anything_runs()
     {
         foreach (string s in new[] { "SERVER_GET{TMP}{../A.CSV};", "SERVER_BAT{../B.SH}{};", "EXE{sh}{../x};" })

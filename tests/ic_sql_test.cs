@@ -27,6 +27,18 @@ public class ic_sql_test
 	}
 
 	[Fact]
+	public void an_error_row_keeps_a_message_that_ends_in_a_surrogate_pair()
+	{
+		ic_z z = ic_sql_db.z_new("P");
+		z.test_s = "REAL";
+		z.job_s = "ZZZZ000001";
+		Assert.Equal(0, z.error_log("bad \U0001F600"));
+		Assert.Equal(0, z.sql_o.sql_dbo_zzzz("SELECT ZZZZ_ERROR FROM " + z.sql_o.m_real_dbo_zzzz() + "_I_ERROR_TABLE WHERE ZZZZ_JOB='ZZZZ000001'"));
+		Assert.Equal("bad \U0001F600", z.sql_o.sql_a[0]);
+		z.sql_o.sql_close(z.ROLLBACK, 0);
+	}
+
+	[Fact]
 	public void update_counts_the_changed_rows()
 	{
 		ic_z z = ic_sql_db.z_new("P");

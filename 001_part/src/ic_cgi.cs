@@ -206,7 +206,7 @@ public class ic_cgi
 	}
 	/// <summary>
 	/// Undoes URL encoding: '+' becomes a space, and "%XX" becomes a byte; the bytes are read as
-	/// UTF-8 and trimmed. Returns false only when '%' has fewer than two characters after it.
+	/// UTF-8 and trimmed. Returns false when '%' is not followed by two hex digits.
 	/// </summary>
 	private bool decode(ref string o_s,string i_s)
 	{
@@ -224,7 +224,7 @@ public class ic_cgi
 			else
 			{
 				a+=3;
-				if(a<=i_s.Length)
+				if(a<=i_s.Length && Uri.IsHexDigit(i_s[a-2]) && Uri.IsHexDigit(i_s[a-1]))
 					work_ayx.Add((byte)Convert.ToInt32(i_s.Substring(a-2,2),16));
 				else
 					return false;

@@ -323,12 +323,12 @@ public partial class ic_keyboard
                 {
                     goto Lincorrect;
                 }
-                // The combined sequence must render exactly as wide as one of its characters
-                // alone; if the font shows the mark as a separate glyph, the key is refused so the
-                // screen columns stay correct.
+                // The combined sequence must render exactly as wide as its base character alone;
+                // if the font shows the mark as a separate glyph, the key is refused so the screen
+                // columns stay correct.
                 Size s1 = TextRenderer.MeasureText(i_s, data_o.font_o, new Size(1, 1), TextFormatFlags.NoPrefix);
                 if (s1.Width !=
-                    TextRenderer.MeasureText(i_s.Substring(1, 1), data_o.font_o, new Size(1, 1), TextFormatFlags.NoPrefix).Width)
+                    TextRenderer.MeasureText(i_s.Substring(0, 1), data_o.font_o, new Size(1, 1), TextFormatFlags.NoPrefix).Width)
                 {
                     goto Lincorrect;
                 }
@@ -1253,7 +1253,7 @@ public partial class ic_keyboard
         type_s = (!z.equal(data_o.type1_s, " ", string.Empty)
           ? data_o.type1_s : ("SET" != i_kind_s ? "S" : "/"));
 
-        set_key(data_o.data_s, 0, i_sw_caret_keep);
+        set_key(data_o.data_s, i_unicode, i_sw_caret_keep);
         if ((z.equal(type_s, "+", "-", "D", "T", "E")))
         {
             display();

@@ -97,7 +97,9 @@ public class ic_listbox : Form {
                i_keys_o == Keys.Tab || i_keys_o == Keys.Down) {
       return set(i_keys_o);
     } else {
-      listbox_o.SetSelected(0, false);
+      if (0 < listbox_o.Items.Count) {
+        listbox_o.SetSelected(0, false);
+      }
       return set(Keys.None);
     }
 

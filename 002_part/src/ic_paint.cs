@@ -241,7 +241,9 @@ public class ic_paint
 		length  = i_length;
 		data_s  = i_data_s;
 		// Brush and font are cloned so the field keeps its own copies whatever the caller later
-		// does with the originals.
+		// does with the originals; the copies of an earlier set are released.
+		if (null != brush_o) brush_o.Dispose();
+		if (null != font_o) font_o.Dispose();
 		brush_o = (Brush)i_brush_o.Clone();
 		font_s  = i_font_s;
 		font_o  = (Font)i_font_o.Clone();

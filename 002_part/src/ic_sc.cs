@@ -318,6 +318,9 @@ public class ic_sc : ScrollableControl
 
 		z.program_list_o = new ic_program_list(z);
 
+		// the ticks run on the form's thread, between its key and mouse events
+		timer_o.SynchronizingObject = this;
+		timer_udp_o.SynchronizingObject = this;
 		timer_o.Elapsed += new System.Timers.ElapsedEventHandler(on_timer);
 		timer_udp_o.Elapsed += new System.Timers.ElapsedEventHandler(on_timer_udp);
 
@@ -1356,6 +1359,7 @@ public class ic_sc : ScrollableControl
 
 		// Print a heading
 		z.draw_string(i_e.Graphics, (int)index, z.text_s, font_o, Brushes.Black, i_e.MarginBounds.Left, i_e.MarginBounds.Top);
+		font_o.Dispose();
 	}
 
 	// ---
@@ -2029,14 +2033,15 @@ public class ic_sc : ScrollableControl
 			return ;
 		}
 
-		// Error processing
-		if(0 != z.sw_err)
+		// Error processing (err() clears sw_err)
+		int sw_err = z.sw_err;
+		if(0 != sw_err)
 		{
 			err();
 		}
 
 		// Window close
-		if((9 == z.sw_err && 'J' != z.program_c) || -9 == z.sw_program)
+		if((9 == sw_err && 'J' != z.program_c) || -9 == z.sw_program)
 		{
 			z.form_o.Close();
 		}
@@ -2387,7 +2392,6 @@ public class ic_sc : ScrollableControl
 				z.sw_beep = 0;
 			}
 			timer_o.Stop();
-			timer_o.Close();
 		}
 		else
 		{
@@ -2410,14 +2414,13 @@ public class ic_sc : ScrollableControl
 
 	private void on_timer(object i_o, System.Timers.ElapsedEventArgs i_e)
 	{
-		// Timer ticks run on a worker thread and only act while waiting for keys; they then stop
-		// the timer and send Enter.
+		// Timer ticks only act while waiting for keys; they then stop the timer, which a later
+		// TIMER starts again, and send Enter.
 		if(1 != z.sw_keyboard)
 		{
 			return ;
 		}
 		timer_o.Stop();
-		timer_o.Close();
 		if(0 != z.sw_beep)
 		{
 			z.beep();
@@ -2435,7 +2438,6 @@ public class ic_sc : ScrollableControl
 			return ;
 		}
 		timer_udp_o.Stop();
-		timer_udp_o.Close();
 		// After the UDP timer fires, the pending receive is cancelled before Enter is sent.
 		z.socket_o.receive_cancel();
 		if(0 != z.sw_beep_udp)

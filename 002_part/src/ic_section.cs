@@ -439,6 +439,8 @@ private int set_name(ref ic_data o_data_o,ref string o_kind_s,string i_s)
     int gt=0;
     int eq=0;
     int lt=0;
+    decimal number_d=0;
+    double number_e=0;
 
     string data_s="";
     string data_old_s="";
@@ -2145,7 +2147,10 @@ case "WRITE1_CLOSE"        :
 
   if (0!=sw){goto loop;}
 
-  z.program_o.write1_o.close();
+  if (0!=z.program_o.write1_o.close())
+  {
+    goto error_out;
+  }
 
   goto loop;
 /////////////////////
@@ -2173,7 +2178,10 @@ case "WRITE2_CLOSE"        :
 
   if (0!=sw){goto loop;}
 
-  z.program_o.write2_o.close();
+  if (0!=z.program_o.write2_o.close())
+  {
+    goto error_out;
+  }
 
   goto loop;
 /////////////////////
@@ -3169,16 +3177,28 @@ case "INSERT_FILE"              :
     for (k =0 ; k < type_a.Count; k++)
     {
       if (""==(string)type_a[k]) continue;
+      // values of the file go in as parameters; a date stays a literal, which the database reads
       if (z.equal((string)type_a[k]," ","E"))
       {
         data_s=data_s+work_s+
-          (csv_a.Count>k && ""!=(string)csv_a[k]?z.sql_char((string)csv_a[k])
+          (csv_a.Count>k && ""!=(string)csv_a[k]?("E"==(string)type_a[k]?z.sql_char((string)csv_a[k])
+          :"{"+z.sql_o.parameter_a.Add(csv_a[k])+"}")
         :("E"==(string)type_a[k]?"NULL":"' '"));
+      }
+      else if (csv_a.Count>k && ""!=(string)csv_a[k])
+      {
+        if (0!=("F"==(string)type_a[k]?z.to_double(ref number_e,(string)csv_a[k],1)
+          :z.to_decimal(ref number_d,(string)csv_a[k],'-',1)))
+        {
+          z.sql_o.parameter_a.Clear();
+          read_o.close();
+          goto error_out;
+        }
+        data_s=data_s+work_s+"{"+z.sql_o.parameter_a.Add("F"==(string)type_a[k]?(object)number_e:number_d)+"}";
       }
       else
       {
-        data_s=data_s+work_s+
-          (csv_a.Count>k && ""!=(string)csv_a[k]?(string)csv_a[k]:"0");
+        data_s=data_s+work_s+"0";
       }
       work_s=",";
     }
@@ -3234,7 +3254,7 @@ case "PROGRAM"             :
   if (""==opt3_s)
   {
     sw_data=0;
-    if( '3'==opt4_s[0]){
+    if( opt4_s.StartsWith("3")){
       z.err_s="DATA IS SPACE [CHANGE]";
       goto error_out;
     }
@@ -3244,7 +3264,7 @@ case "PROGRAM"             :
     sw_data=1;
   }
 
-  if (opt4_s[0]!='0' && opt4_s[0]!='1' && opt4_s[0]!='2' && opt4_s[0]!='3' || 3<opt4_s.Length)
+  if (""==opt4_s || opt4_s[0]!='0' && opt4_s[0]!='1' && opt4_s[0]!='2' && opt4_s[0]!='3' || 3<opt4_s.Length)
   {
     z.err_s="OPERATION{"+opt4_s+"} NG";
     goto error_out;
@@ -3298,6 +3318,7 @@ if ("LINK_SET"==cmd2_s)
     err=9;
     goto finish;
   }
+  if (0!=sw){goto loop;}
   w_data_o.data_s=sql_o.link_set(opt2_s,opt3_s,opt4_s,opt5_s);
   goto loop;
 }
@@ -3404,10 +3425,10 @@ case "SMTP"                :
     {
       if (""!=data1_s)
       {
-        MailMessage MyMessage = new
-          MailMessage(opt4_s, data1_s, opt5_s, opt6_s);
-        SmtpClient SmtpAgent = new SmtpClient(opt1_s, k);
-        SmtpAgent.Send(MyMessage);
+        using (MailMessage MyMessage = new
+          MailMessage(opt4_s, data1_s, opt5_s, opt6_s))
+        using (SmtpClient SmtpAgent = new SmtpClient(opt1_s, k))
+          SmtpAgent.Send(MyMessage);
       }
     }
     catch (Exception e)
@@ -3672,6 +3693,7 @@ if (i_kind_s=="?")
     char ct='+';
     char c1_c=' ';
     int m=0;
+    int compute_cut=i_compute_cut;
 
     if (edit_word(ref data1_s,"+-*=/")!=0)
     {
@@ -3684,6 +3706,7 @@ if (i_kind_s=="?")
       {
         return 9;
       }
+      i_compute_cut=compute_cut;
 
       while (true)
       {

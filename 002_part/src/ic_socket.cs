@@ -252,7 +252,7 @@ public class ic_socket
           break;
         }
 
-        if ( const_ok != receive_b[0] )
+        if ( 0 == rc || const_ok != receive_b[0] )
         {
           if ( 1 < rc )
             z.err_s = Encoding.UTF8.GetString( receive_b, 1, rc - 1 );
@@ -312,7 +312,8 @@ public class ic_socket
 
       }
 
-      if ( const_ok != receive_b[0] )
+      // 0 bytes: the peer closed the connection before the end packet.
+      if ( 0 == rc || const_ok != receive_b[0] )
       {
         if ( 1 < rc )
           z.err_s = Encoding.UTF8.GetString( receive_b, 1, rc - 1 );
@@ -440,6 +441,7 @@ public class ic_socket
         } 
         catch ( Exception e1 ) 
         {
+          server_o.Close();
           // A connect failure on an address before the last one tries the next address, while a
           // failure on the last one is reported.
           if ( k < hostInfo.AddressList.Length - 1 )

@@ -171,8 +171,8 @@ public class ic_sql
       try {
          if (sw_sql == 0) {
             if (String.Empty != z.db_s) {
-               // sw_sql is set before construction. If a driver constructor throws, a later call
-               // sees 1 with sql_d unassigned.
+               // sw_sql is set before construction; a driver constructor that throws resets it, so a
+               // later call tries again.
                sw_sql = 1 ;
             }
             if ("M" == z.db_s) {
@@ -198,6 +198,7 @@ public class ic_sql
          }
       }
       catch (Exception e) {
+         sw_sql = 0 ;
          z.err_s = e.Message ;
          return(5) ;
       }
@@ -1186,6 +1187,10 @@ public class ic_sql
       }
       sql_s = "CREATE "+i_kind_s+" "+("M" == z.db_s?table_name_s:i_object_s)+" "+i_param_s ;
       if ((icx = sql_usr(sql_s,i_usr_s)) != 0) {
+         // the session goes back to its database; the caller reads the error of the CREATE
+         string db_error_s = z.db_error_s ;
+         use_off(i_usr_s) ;
+         z.db_error_s = db_error_s ;
          return icx ;
       }
       //
@@ -1225,6 +1230,9 @@ public class ic_sql
                  +z.sql_string(i_object_s)+"') LOOP EXECUTE format('DROP TRIGGER %I ON %s',r.tgname,r.t); RETURN; END LOOP; RAISE SQLSTATE '42704'; END$$" ;
       }
       if ((icx = sql_usr(sql_s,i_usr_s)) != 0) {
+         string db_error_s = z.db_error_s ;
+         use_off(i_usr_s) ;
+         z.db_error_s = db_error_s ;
          return icx ;
       }
       //

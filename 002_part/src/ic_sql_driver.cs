@@ -68,10 +68,7 @@ public abstract class ic_sql_driver
 			if(0 != write_o.open(i_file_s, i_add_s, i_encoding_s))
 				return(5);
 			if(String.Empty == i_sql_s)
-			{
-				write_o.close();
-				return(0);
-			}
+				return(write_o.close());
 		}
 		DbTransaction t = null;
 		int sw_save = 0;
@@ -126,8 +123,8 @@ public abstract class ic_sql_driver
 		}
 		finally
 		{
-			if(null != write_o)
-				write_o.close();
+			if(null != write_o && 0 != write_o.close() && 0 == rc)
+				rc = 5;
 		}
 		return(rc);
 	}

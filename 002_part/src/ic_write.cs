@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 /// <summary>
 /// Writes text lines. Returns 0 on success, or 5 with z.err_s set; a failed write also closes the
-/// file.
+/// file. close() writes out what is buffered, so it too can fail.
 /// </summary>
 public class ic_write
 {
@@ -78,8 +78,9 @@ public class ic_write
 		sw = 1;
 		return 0;
 	}
-	public void close()
+	public int close()
 	{
+		int rc = 0;
 		try
 		{
 			if (stream_writer_o != null)
@@ -90,6 +91,8 @@ public class ic_write
 		}
 		catch (Exception e_all)
 		{
+			z.err_s = "write(" + file_s + ")" + e_all.Message;
+			rc = 5;
 		}
 		try
 		{
@@ -101,7 +104,10 @@ public class ic_write
 		}
 		catch (Exception e_all)
 		{
+			z.err_s = "write(" + file_s + ")" + e_all.Message;
+			rc = 5;
 		}
 		sw = 0;
+		return rc;
 	}
 }

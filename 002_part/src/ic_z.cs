@@ -1187,7 +1187,7 @@ public class ic_z
         //  49998桁を超える分は切り捨てる
         for (i = 0; i_msg_s.Length > i; i++)
         {    if (49998 < (j + form_length(i_msg_s[i]))) break;                j += form_length(ref i,i_msg_s[i]);            }
-        sql_o.sql_dbo_zzzz("INSERT INTO " + sql_o.m_real_dbo_zzzz() + "_I_ERROR_TABLE("
+        rc = sql_o.sql_dbo_zzzz("INSERT INTO " + sql_o.m_real_dbo_zzzz() + "_I_ERROR_TABLE("
             + z_insert_name() + ",ZZZZ_JOB,ZZZZ_COMPUTER,ZZZZ_ERROR) "
             + "VALUES("
             + z_insert_value() + "," + sql_char(job_s) + "," + sql_char(computer_s) + "," + sql_char(i_msg_s.Substring(0, i)) + ")");
@@ -1328,7 +1328,7 @@ public class ic_z
             System.Diagnostics.Process process_o = new System.Diagnostics.Process();
             process_o = System.Diagnostics.Process.Start(i_1_s.Replace('\r', ' ').Replace('\n', ' '),
                 i_2_s.Replace('\r', ' ').Replace('\n',' '));
-            if (i_b) process_o.WaitForExit();
+            using (process_o) if (i_b) process_o.WaitForExit();
         }
         catch (Exception e)
         {
@@ -1396,9 +1396,9 @@ public class ic_z
         catch (Exception e)
         {
             err_s = "(HALT=" + i_file_s + ")" + e.Message;
-            rc = 5;
+            return rc = 5;
         }
-        return rc;
+        return 0;
     }
      
     public string fix_form_length(string i_s, int i_i)
@@ -1731,8 +1731,8 @@ public class ic_z
         ic_write write_o = new ic_write(this);
         if (0 == (sw = write_o.open(i_file_s, i_append_s, i_encoding_s)))
         {
-            sw = write_o.write(i_data_s);
-            write_o.close();
+            if (0 == (sw = write_o.write(i_data_s)))
+                sw = write_o.close();
         }
         return sw;
     }
