@@ -2033,15 +2033,14 @@ public class ic_sc : ScrollableControl
 			return ;
 		}
 
-		// Error processing (err() clears sw_err)
-		int sw_err = z.sw_err;
-		if(0 != sw_err)
+		// Error processing
+		if(0 != z.sw_err)
 		{
 			err();
 		}
 
 		// Window close
-		if((9 == sw_err && 'J' != z.program_c) || -9 == z.sw_program)
+		if((9 == z.sw_err && 'J' != z.program_c) || -9 == z.sw_program)
 		{
 			z.form_o.Close();
 		}
