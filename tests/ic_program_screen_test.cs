@@ -94,6 +94,17 @@ public class ic_program_screen_test : form_test
     }
 
     [Fact]
+    public void ctrl_backspace_at_the_end_of_a_name_field_clears_it()
+    {
+        open("[PROGRAM P NOT]\n[DATA]\n3,2 A{6,0,M}\n4,2 B{4,0,/}\n");
+        type("ab");
+        key(Keys.Control | Keys.Back);
+        key(Keys.Tab);
+        Assert.Equal("B", field());
+        Assert.Equal(String.Empty, value("A"));
+    }
+
+    [Fact]
     public void escape_is_refused_unless_allowed_and_then_ends_the_program_from_the_first_field()
     {
         open(NOT_S);
@@ -201,6 +212,11 @@ public class ic_program_screen_test : form_test
         click(5, 5);                                          // record 7, the only one on page 3
         Assert.Equal("C7", value("W_PICK"));
         Assert.Equal("(3/3)", cell(8, 1));
+        form_o.Dispose();
+        open(OUTPUT_S.Replace("[LIST 5,1,3,40,1]", "[LIST 5,2,3,40,1]"));
+        type("7"); key(Keys.Tab);
+        click(8, 5);                                          // the second row of record 2
+        Assert.Equal("C2", value("W_PICK"));
     }
 
     const string WIDE_S = @"[PROGRAM WIDE NOT]
