@@ -572,7 +572,7 @@ public class ic_socket
           {
             rc = s_o.Receive( receive_b, 1026, System.Net.Sockets.SocketFlags.None );
 
-            if ( const_ok != receive_b[0] )
+            if ( 0 == rc || const_ok != receive_b[0] )
             {
               if ( 1 < rc )
                 z.err_s = Encoding.UTF8.GetString( receive_b, 1, rc - 1 );
