@@ -16,15 +16,15 @@ public class ic_cgi
 	public bool begin(string i_s, string[] i_arg_sx)
 	{
 		int       a,i;
-		StreamWriter u;
+		StreamWriter stream_writer_o;
 		// The header and style block are written only once per process; sw_cgi marks that the HTTP
 		// response has started.
 		if(z.sw_cgi==0)
 		{
 			z.sw_cgi=1;
-			u=new StreamWriter(Console.OpenStandardOutput());
-			u.AutoFlush=true;
-			Console.SetOut(u);
+			stream_writer_o=new StreamWriter(Console.OpenStandardOutput());
+			stream_writer_o.AutoFlush=true;
+			Console.SetOut(stream_writer_o);
 			Console.WriteLine("Content-Type: text/html;");
 			Console.WriteLine("");
 			Console.WriteLine("<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01//EN\"");
@@ -51,7 +51,7 @@ public class ic_cgi
 			Console.WriteLine(".aqua,.AQUA{color:black;background:aqua}");
 			Console.WriteLine("--></style>");
 		}
-		string v="???";
+		string reason_s="???";
 		z.person_s=" (CGI)";
 		if(i_arg_sx.Length!=1)
 		{
@@ -62,71 +62,71 @@ public class ic_cgi
 		z.cgi_info_s=i_s;
 		// The last path segment must hold "real_" or "test_", a two-letter language, "_", then a
 		// ten-character job, before the extension; e.g. "test_EN_ABCD800001.cgi".
-		int   w=i_s.LastIndexOf('/');
-		w++;
-		int   x=i_s.LastIndexOf('.');
-		if(x==-1){}
-		else if(w+18>x)
-			v="length";
+		int   file_i=i_s.LastIndexOf('/');
+		file_i++;
+		int   dot_i=i_s.LastIndexOf('.');
+		if(dot_i==-1){}
+		else if(file_i+18>dot_i)
+			reason_s="length";
 		else
 		{
 			// The begin part keeps everything through the "_" after the language, so offsets
-			// w..w+7 can be read from it.
-			z.cgi_info_begin_s=i_s.Substring(0,w+8);
-			z.cgi_info_job_s=i_s.Substring(w+8,10).ToUpper();
-			z.cgi_info_end_s=i_s.Substring(x);
-			if("real_"==z.cgi_info_begin_s.Substring(w,5))
+			// file_i..file_i+7 can be read from it.
+			z.cgi_info_begin_s=i_s.Substring(0,file_i+8);
+			z.cgi_info_job_s=i_s.Substring(file_i+8,10).ToUpper();
+			z.cgi_info_end_s=i_s.Substring(dot_i);
+			if("real_"==z.cgi_info_begin_s.Substring(file_i,5))
 				z.test_s="REAL";
-			else if("test_"==z.cgi_info_begin_s.Substring(w,5))
+			else if("test_"==z.cgi_info_begin_s.Substring(file_i,5))
 				z.test_s="TEST";
 			else
 			{
-				v="real/test";
+				reason_s="real/test";
 				goto L0;
 			}
-			if(z.cgi_info_begin_s[w+7]!='_')
-				v="not(_)";
+			if(z.cgi_info_begin_s[file_i+7]!='_')
+				reason_s="not(_)";
 			else
 			{
-				z.lang_s=z.cgi_info_begin_s.Substring(w+5,2).ToUpper();
-				if(!job(z.cgi_info_job_s)){v="JOB";}
+				z.lang_s=z.cgi_info_begin_s.Substring(file_i+5,2).ToUpper();
+				if(!job(z.cgi_info_job_s)){reason_s="JOB";}
 				else
 				{
-					string  y="";
-					string  z1=System.Environment.GetEnvironmentVariable("REQUEST_METHOD");
-					if("GET"==z1)
-						y=System.Environment.GetEnvironmentVariable("QUERY_STRING");
+					string  query_s="";
+					string  method_s=System.Environment.GetEnvironmentVariable("REQUEST_METHOD");
+					if("GET"==method_s)
+						query_s=System.Environment.GetEnvironmentVariable("QUERY_STRING");
 					else
 					{
-						string z2=System.Environment.GetEnvironmentVariable("CONTENT_LENGTH");
+						string content_length_s=System.Environment.GetEnvironmentVariable("CONTENT_LENGTH");
 						// A missing CONTENT_LENGTH yields null, which passes this test, and
 						// Convert.ToInt32 of null returns 0.
-						if(""!=z2)
+						if(""!=content_length_s)
 						{
-							int z3=Convert.ToInt32(z2);
-							for(a=0;a<z3;a++)
-								y+=""+(char)Console.Read();
+							int content_length_i=Convert.ToInt32(content_length_s);
+							for(a=0;a<content_length_i;a++)
+								query_s+=""+(char)Console.Read();
 						}
 					}
-					if(""!=y)
+					if(""!=query_s)
 					{
-						string[]      ayx_value_s=y.Split(new Char[]{'&'});
+						string[]      name_value_sx=query_s.Split(new Char[]{'&'});
 						string        name_s="",value_s="";
-						for(a=0;a<ayx_value_s.Length;a++)
+						for(a=0;a<name_value_sx.Length;a++)
 						{
-							if(!z.name_value(ref name_s,ref value_s,ayx_value_s[a]))
+							if(!z.name_value(ref name_s,ref value_s,name_value_sx[a]))
 							{
-								z.cgi_abort("NAME=VALUE["+html(ayx_value_s[a])+"]");
+								z.cgi_abort("NAME=VALUE["+html(name_value_sx[a])+"]");
 								return false;
 							}
 							if(!decode(ref name_s,name_s))
 							{
-								z.cgi_abort("ENCODE NAME["+html(ayx_value_s[a])+"]");
+								z.cgi_abort("ENCODE NAME["+html(name_value_sx[a])+"]");
 								return false;
 							}
 							if(!decode(ref value_s,value_s))
 							{
-								z.cgi_abort("ENCODE VALUE["+html(ayx_value_s[a])+"]");
+								z.cgi_abort("ENCODE VALUE["+html(name_value_sx[a])+"]");
 								return false;
 							}						
 							// A name holding '=' is read as a comma-separated list of name=value
@@ -138,10 +138,10 @@ public class ic_cgi
 							}
 							else
 							{
-								string[]     ayx_name_s=name_s.Split(new Char[]{','});
-								for(i=0;i<ayx_name_s.Length;i++)
+								string[]     name_sx=name_s.Split(new Char[]{','});
+								for(i=0;i<name_sx.Length;i++)
 								{
-									z.name_value(ref name_s,ref value_s,ayx_name_s[i]);
+									z.name_value(ref name_s,ref value_s,name_sx[i]);
 									if(!common_set(name_s,value_s))
 										return false;
 								}
@@ -153,7 +153,7 @@ public class ic_cgi
 			}
 		}
 		L0:;
-		z.cgi_abort("PATH_INFO("+v+")");
+		z.cgi_abort("PATH_INFO("+reason_s+")");
 		return false;
 	}
 	private bool common_set(string i_name_s,string i_value_s)
@@ -212,31 +212,31 @@ public class ic_cgi
 	{
 		int              a=0,i;
 		Encoding         encoding_o=Encoding.GetEncoding("UTF-8");
-		ArrayList        work_ayx=new ArrayList();
+		ArrayList        work_a=new ArrayList();
 		for(a=0;a<i_s.Length;)
 		{
 			if(i_s[a]!='%')
 			{
 				// Characters above 255 lose their upper bits in the cast to byte.
-				work_ayx.Add((byte)((i_s[a]=='+')?32:i_s[a]));
+				work_a.Add((byte)((i_s[a]=='+')?32:i_s[a]));
 				a++;
 			}
 			else
 			{
 				a+=3;
 				if(a<=i_s.Length && Uri.IsHexDigit(i_s[a-2]) && Uri.IsHexDigit(i_s[a-1]))
-					work_ayx.Add((byte)Convert.ToInt32(i_s.Substring(a-2,2),16));
+					work_a.Add((byte)Convert.ToInt32(i_s.Substring(a-2,2),16));
 				else
 					return false;
 			}
 		}
 		int               length=0;
-		byte[]            work_sx=new byte[work_ayx.Count];
-		for(i=0;i<work_ayx.Count;i++)
-			work_sx[i]=(byte)work_ayx[i];
-		length=encoding_o.GetCharCount(work_sx,0,(int)work_sx.Length);
+		byte[]            work_b=new byte[work_a.Count];
+		for(i=0;i<work_a.Count;i++)
+			work_b[i]=(byte)work_a[i];
+		length=encoding_o.GetCharCount(work_b,0,work_b.Length);
 		char[]            work_chars=new char[length];
-		encoding_o.GetChars(work_sx,0,work_sx.Length,work_chars,0);
+		encoding_o.GetChars(work_b,0,work_b.Length,work_chars,0);
 		o_s=new string(work_chars).Trim();
 		return true;
 	}
