@@ -204,8 +204,6 @@ public class ic_db
 			cursor2_s      = "IS";
 			set1_s         = string.Empty;
 			set2_s         = ":=";
-			set1_s         = string.Empty;
-			set2_s         = ":=";
 			from_dual_s    = "FROM SYSIBM.SYSDUMMY1";
 			date_value_s   = "CURRENT TIMESTAMP";
 			date_select_s  = "CURRENT TIMESTAMP";

@@ -26,7 +26,7 @@ public class ic_receive
   {
     String              s = String.Empty;
     byte[]              b = new byte[1026];
-    int                 e;
+    int                 length;
     System.Net.IPHostEntry 
                         hostInfo;
     int                 n;
@@ -88,10 +88,10 @@ public class ic_receive
       {
         // At most 1024 bytes are read per datagram, so longer datagrams are truncated. Under UTF-8
         // the decoded character count can be lower than the byte count.
-        e = s_o.Receive( b, 1024, System.Net.Sockets.SocketFlags.None );
+        length = s_o.Receive( b, 1024, System.Net.Sockets.SocketFlags.None );
 
-        if ( 0 < e )
-          s = System.Text.Encoding.UTF8.GetString( b, 0, e );
+        if ( 0 < length )
+          s = System.Text.Encoding.UTF8.GetString( b, 0, length );
         else
           s = String.Empty;
 
