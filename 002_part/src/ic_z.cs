@@ -258,7 +258,7 @@ public class ic_z
     public readonly int LIGHTGRAY = 1;
     public readonly int BACKCOLOR = 2;
     public readonly int DARKGRAY = 3;
-    public readonly int BLACK = 4;   public readonly int YELOW = 5;   public readonly int RED = 6;   public readonly int GREEN = 7;   public readonly int BLUE = 8;
+    public readonly int BLACK = 4;   public readonly int YELLOW = 5;   public readonly int RED = 6;   public readonly int GREEN = 7;   public readonly int BLUE = 8;
     public string menu_kind_s = "INPUT";     //  :INPUT,OUTPUT,ほか
     public string password_check_s = "ng";    //  パスワードチェック
     public string password64_check_s = "NG";    //  パスワードチェック
@@ -346,15 +346,15 @@ public class ic_z
         font_s = font_org_s;
 
         brush_ox = new System.Drawing.Brush[11];
-        brush_ox[0] = new SolidBrush(Color.FromArgb(255, 255, 255));  //  WLNDXYRGBEP
-        brush_ox[1] = new SolidBrush(Color.FromArgb(224, 224, 224));
-        brush_ox[2] = new SolidBrush(Color.FromKnownColor(KnownColor.Control));
-        brush_ox[3] = new SolidBrush(Color.FromArgb(128, 128, 128));
-        brush_ox[4] = new SolidBrush(Color.FromArgb(0, 0, 0));
-        brush_ox[5] = new SolidBrush(Color.FromArgb(255, 255, 128));
-        brush_ox[6] = new SolidBrush(Color.FromArgb(255, 128, 192));
-        brush_ox[7] = new SolidBrush(Color.FromArgb(128, 255, 128));
-        brush_ox[8] = new SolidBrush(Color.FromArgb(128, 192, 255));
+        brush_ox[WHITE] = new SolidBrush(Color.FromArgb(255, 255, 255));  //  WLNDXYRGBEP
+        brush_ox[LIGHTGRAY] = new SolidBrush(Color.FromArgb(224, 224, 224));
+        brush_ox[BACKCOLOR] = new SolidBrush(Color.FromKnownColor(KnownColor.Control));
+        brush_ox[DARKGRAY] = new SolidBrush(Color.FromArgb(128, 128, 128));
+        brush_ox[BLACK] = new SolidBrush(Color.FromArgb(0, 0, 0));
+        brush_ox[YELLOW] = new SolidBrush(Color.FromArgb(255, 255, 128));
+        brush_ox[RED] = new SolidBrush(Color.FromArgb(255, 128, 192));
+        brush_ox[GREEN] = new SolidBrush(Color.FromArgb(128, 255, 128));
+        brush_ox[BLUE] = new SolidBrush(Color.FromArgb(128, 192, 255));
         brush_ox[9] = new SolidBrush(Color.FromArgb(255, 191, 127));
         brush_ox[10] = new SolidBrush(Color.FromArgb(192, 128, 255));
 
@@ -916,8 +916,8 @@ public class ic_z
     public int form_length(char i_c)
     {
         int w_kind = kind_code(i_c);
-        if (3 > w_kind) return w_kind;
-        if (3 == w_kind) return 1;
+        if (KANA > w_kind) return w_kind;
+        if (KANA == w_kind) return 1;
         return 2;
     }
     // ********************************************************************************* 
@@ -955,13 +955,13 @@ public class ic_z
    //  OBJECT:
    //  I: REF:  form_positionの実体
 
-    public int form_position_sub(ref int i_length, string i_s, int i_i)
+    public int form_position_sub(ref int o_length, string i_s, int i_i)
     {
         int i;
-        for (i_length = i = 0; i_s.Length > i && i_i > i_length; )
+        for (o_length = i = 0; i_s.Length > i && i_i > o_length; )
         {
             int begin = i;
-            i_length += form_length(ref i, i_s[i]);
+            o_length += form_length(ref i, i_s[i]);
             if (i == begin)
             {
                 i++;
@@ -1204,9 +1204,9 @@ public class ic_z
         for (i = 0, num = 0; num < i_s.Length; num++)
         {
             if (1 == j) j = 7;
-            c1 = (char)((char)(i_s[num] & 0xf) | 0x30);
+            c1 = (char)((i_s[num] & 0xf) | 0x30);
             if ('9' < c1) c1 = (char)(c1 & 0x37);
-            i += (j * System.Convert.ToInt32(((char)c1).ToString()));
+            i += (j * System.Convert.ToInt32(c1.ToString()));
             j--;
         }
         i %= 11;
@@ -1225,8 +1225,7 @@ public class ic_z
         if (('0' <= i_s[0] && '9' > i_s[0]) ||
             ('a' <= i_s[0] && 'z' > i_s[0]) || ('A' <= i_s[0] && 'Z' > i_s[0]))
         {
-            char next_char = (char)(i_s[0] + 1);
-            return string.Empty +  next_char;
+            return string.Empty + (char)(i_s[0] + 1);
         }
         return string.Empty + i_s[0];
     }
@@ -1325,8 +1324,7 @@ public class ic_z
         if (0 != dot_dot_check(i_2_s)) return 5;
         try 
         {
-            System.Diagnostics.Process process_o = new System.Diagnostics.Process();
-            process_o = System.Diagnostics.Process.Start(i_1_s.Replace('\r', ' ').Replace('\n', ' '),
+            System.Diagnostics.Process process_o = System.Diagnostics.Process.Start(i_1_s.Replace('\r', ' ').Replace('\n', ' '),
                 i_2_s.Replace('\r', ' ').Replace('\n',' '));
             using (process_o) if (i_b) process_o.WaitForExit();
         }
@@ -1888,9 +1886,9 @@ public class ic_z
             for (int j = 0; j < i_s.Length; j++)
             {
                 int i = kind_code(i_s[j]);
-                if (i == 1 || i == 3) w_s = w_s + "*";
-                else if (i == 2 || i == 4) w_s = w_s + "＊";
-                if (4 == i) j++;
+                if (i == HALF || i == KANA) w_s = w_s + "*";
+                else if (i == FULL || i == SURROGATE) w_s = w_s + "＊";
+                if (SURROGATE == i) j++;
             }
             return w_s;
         }
@@ -1989,54 +1987,54 @@ public class ic_z
     {   if (i_s == i1_s || i_s == i2_s) return true; return false;    }
     public bool equal(string i_s, string i1_s, string i2_s, string i3_s)
     {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s) return true; return false;    }
-    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string I5_s)
-    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == I5_s) return true; return false;    }
-    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string I5_s, string i5_s)
-    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == I5_s || i_s == i5_s) return true; return false;    }
-    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string I5_s, string i5_s, string i6_s)
-    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == I5_s || i_s == i5_s || i_s == i6_s) return true; return false;    }
-    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string I5_s, string i5_s, string i6_s, string i7_s)
-    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == I5_s || i_s == i5_s || i_s == i6_s || i_s == i7_s) return true; return false;    }
-    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string I5_s, string i5_s, string i6_s, string i7_s, string i8_s)
-    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == I5_s || i_s == i5_s || i_s == i6_s || i_s == i7_s || i_s == i8_s) return true; return false;    }
-    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string I5_s, string i5_s, string i6_s, string i7_s, string i8_s, string i9_s)
-    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == I5_s || i_s == i5_s || i_s == i6_s || i_s == i7_s || i_s == i8_s || i_s == i9_s) return true; return false;    }
+    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string i4_s)
+    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == i4_s) return true; return false;    }
+    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string i4_s, string i5_s)
+    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == i4_s || i_s == i5_s) return true; return false;    }
+    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string i4_s, string i5_s, string i6_s)
+    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == i4_s || i_s == i5_s || i_s == i6_s) return true; return false;    }
+    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string i4_s, string i5_s, string i6_s, string i7_s)
+    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == i4_s || i_s == i5_s || i_s == i6_s || i_s == i7_s) return true; return false;    }
+    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string i4_s, string i5_s, string i6_s, string i7_s, string i8_s)
+    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == i4_s || i_s == i5_s || i_s == i6_s || i_s == i7_s || i_s == i8_s) return true; return false;    }
+    public bool equal(string i_s, string i1_s, string i2_s, string i3_s, string i4_s, string i5_s, string i6_s, string i7_s, string i8_s, string i9_s)
+    {   if (i_s == i1_s || i_s == i2_s || i_s == i3_s || i_s == i4_s || i_s == i5_s || i_s == i6_s || i_s == i7_s || i_s == i8_s || i_s == i9_s) return true; return false;    }
     public bool equal(char i_c, char i1_c)
     {   if (i_c == i1_c) return true; return false;    }
     public bool equal(char i_c, char i1_c, char i2_c)
     {   if (i_c == i1_c || i_c == i2_c) return true; return false;    }
     public bool equal(char i_c, char i1_c, char i2_c, char i3_c)
     {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c) return true; return false;    }
-    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char I5_c)
-    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == I5_c) return true; return false;    }
-    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char I5_c, char i5_c)
-    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == I5_c || i_c == i5_c) return true; return false;    }
-    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char I5_c, char i5_c, char i6_c)
-    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == I5_c || i_c == i5_c || i_c == i6_c) return true; return false;    }
-    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char I5_c, char i5_c, char i6_c, char i7_c)
-    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == I5_c || i_c == i5_c || i_c == i6_c || i_c == i7_c) return true; return false;    }
-    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char I5_c, char i5_c, char i6_c, char i7_c, char i8_c)
-    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == I5_c || i_c == i5_c || i_c == i6_c || i_c == i7_c || i_c == i8_c) return true; return false;    }
-    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char I5_c, char i5_c, char i6_c, char i7_c, char i8_c, char i9_c)
-    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == I5_c || i_c == i5_c || i_c == i6_c || i_c == i7_c || i_c == i8_c || i_c == i9_c) return true; return false;    }
+    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char i4_c)
+    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == i4_c) return true; return false;    }
+    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char i4_c, char i5_c)
+    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == i4_c || i_c == i5_c) return true; return false;    }
+    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char i4_c, char i5_c, char i6_c)
+    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == i4_c || i_c == i5_c || i_c == i6_c) return true; return false;    }
+    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char i4_c, char i5_c, char i6_c, char i7_c)
+    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == i4_c || i_c == i5_c || i_c == i6_c || i_c == i7_c) return true; return false;    }
+    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char i4_c, char i5_c, char i6_c, char i7_c, char i8_c)
+    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == i4_c || i_c == i5_c || i_c == i6_c || i_c == i7_c || i_c == i8_c) return true; return false;    }
+    public bool equal(char i_c, char i1_c, char i2_c, char i3_c, char i4_c, char i5_c, char i6_c, char i7_c, char i8_c, char i9_c)
+    {   if (i_c == i1_c || i_c == i2_c || i_c == i3_c || i_c == i4_c || i_c == i5_c || i_c == i6_c || i_c == i7_c || i_c == i8_c || i_c == i9_c) return true; return false;    }
     public bool equal(int i, int i1)
     {   if (i == i1) return true; return false;    }
     public bool equal(int i, int i1, int i2)
     {   if (i == i1 || i == i2) return true; return false;    }
     public bool equal(int i, int i1, int i2, int i3)
     {   if (i == i1 || i == i2 || i == i3) return true; return false;    }
-    public bool equal(int i, int i1, int i2, int i3, int I5)
-    {   if (i == i1 || i == i2 || i == i3 || i == I5) return true; return false;    }
-    public bool equal(int i, int i1, int i2, int i3, int I5, int i5)
-    {   if (i == i1 || i == i2 || i == i3 || i == I5 || i == i5) return true; return false;    }
-    public bool equal(int i, int i1, int i2, int i3, int I5, int i5, int i6)
-    {   if (i == i1 || i == i2 || i == i3 || i == I5 || i == i5 || i == i6) return true; return false;    }
-    public bool equal(int i, int i1, int i2, int i3, int I5, int i5, int i6, int i7)
-    {   if (i == i1 || i == i2 || i == i3 || i == I5 || i == i5 || i == i6 || i == i7) return true; return false;    }
-    public bool equal(int i, int i1, int i2, int i3, int I5, int i5, int i6, int i7, int i8)
-    {   if (i == i1 || i == i2 || i == i3 || i == I5 || i == i5 || i == i6 || i == i7 || i == i8) return true; return false;    }
-    public bool equal(int i, int i1, int i2, int i3, int I5, int i5, int i6, int i7, int i8, int i9)
-    {   if (i == i1 || i == i2 || i == i3 || i == I5 || i == i5 || i == i6 || i == i7 || i == i8 || i == i9) return true; return false;    }
+    public bool equal(int i, int i1, int i2, int i3, int i4)
+    {   if (i == i1 || i == i2 || i == i3 || i == i4) return true; return false;    }
+    public bool equal(int i, int i1, int i2, int i3, int i4, int i5)
+    {   if (i == i1 || i == i2 || i == i3 || i == i4 || i == i5) return true; return false;    }
+    public bool equal(int i, int i1, int i2, int i3, int i4, int i5, int i6)
+    {   if (i == i1 || i == i2 || i == i3 || i == i4 || i == i5 || i == i6) return true; return false;    }
+    public bool equal(int i, int i1, int i2, int i3, int i4, int i5, int i6, int i7)
+    {   if (i == i1 || i == i2 || i == i3 || i == i4 || i == i5 || i == i6 || i == i7) return true; return false;    }
+    public bool equal(int i, int i1, int i2, int i3, int i4, int i5, int i6, int i7, int i8)
+    {   if (i == i1 || i == i2 || i == i3 || i == i4 || i == i5 || i == i6 || i == i7 || i == i8) return true; return false;    }
+    public bool equal(int i, int i1, int i2, int i3, int i4, int i5, int i6, int i7, int i8, int i9)
+    {   if (i == i1 || i == i2 || i == i3 || i == i4 || i == i5 || i == i6 || i == i7 || i == i8 || i == i9) return true; return false;    }
     //======================================================
     //  ArrayList of char -> string
     //======================================================
