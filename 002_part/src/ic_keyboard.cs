@@ -29,7 +29,7 @@ public partial class ic_keyboard
     private ArrayList key_a = new ArrayList();
     // key work condition array
     private ArrayList w_a = new ArrayList();
-    private char[] today_c8 = new char[8];
+    private char[] date_c8 = new char[8];
     private string type_s;
     // surrogate high character waiting
     public int sw_surrogate;
@@ -597,14 +597,14 @@ public partial class ic_keyboard
             // all key available
             goto Lcorrect;
         }
-        if ((1 == z.kind_code(o_c)))
+        if ((z.HALF == z.kind_code(o_c)))
         {
             if (('J' == i_type_c))
             {
                 goto Lincorrect;
             }
         }
-        else if ((3 == z.kind_code(o_c)))   // double byte ASCII
+        else if ((z.KANA == z.kind_code(o_c)))   // half-width katakana
         {
             if (('K' == i_data_o.type2_c))
             {
@@ -627,7 +627,7 @@ public partial class ic_keyboard
                 {
                     goto Lcorrect;
                 }
-                if (2 == z.kind_code(o_c) && 0 == z.find_char(i_type_c, "N:"))
+                if (z.FULL == z.kind_code(o_c) && 0 == z.find_char(i_type_c, "N:"))
                 {
                     goto Lcorrect;
                 }
@@ -881,7 +881,7 @@ public partial class ic_keyboard
                 }
                 while (0 < unicode)
                 {
-                    if (0 == z.kind_code((char)key_a[unicode]))
+                    if (z.UNION == z.kind_code((char)key_a[unicode]))
                     {
                         unicode--;
                         continue;
@@ -960,7 +960,7 @@ public partial class ic_keyboard
                 {
                     w_a = new ArrayList(key_a);
                     // Removing at the same index twice removes both halves of a surrogate pair,
-                    // and the loop then removes combining marks of kind 0.
+                    // and the loop then removes combining marks (z.UNION).
                     if ((Char.IsSurrogate((char)w_a[unicode])))
                     {
                         w_a.RemoveAt(unicode);
@@ -968,7 +968,7 @@ public partial class ic_keyboard
                     w_a.RemoveAt(unicode);
                     while (w_a.Count > unicode)
                     {
-                        if (0 == z.kind_code((char)w_a[unicode]))
+                        if (z.UNION == z.kind_code((char)w_a[unicode]))
                         {
                             w_a.RemoveAt(unicode);
                             continue;
@@ -1081,8 +1081,7 @@ public partial class ic_keyboard
 
     private void keyboard_ok()
     {
-        string s = z.to_string(w_a);
-        data_o.data_s = s;
+        data_o.data_s = z.to_string(w_a);
         caret(0);
         z.sw_keyboard = 0;
     }
@@ -1150,7 +1149,7 @@ public partial class ic_keyboard
             {
                 for (int i_i = unicode + 1; key_a.Count > i_i; i_i++)
                 {
-                    if (0 == z.kind_code((char)key_a[i_i]))
+                    if (z.UNION == z.kind_code((char)key_a[i_i]))
                     {
                         s1 = s1 + (Char)key_a[i_i];
                     }
@@ -1431,16 +1430,12 @@ public partial class ic_keyboard
     public void ctrl_c()
     {
         int o;
-        int x;
         string s1;
-        x = 0;		// copy form length
         s1 = string.Empty;		// copy character string
         // Ctrl+C copies from the caret to the end of the text, not a selection.
         for (o = unicode; o < key_a.Count; o++)
         {
             s1 = s1 + key_a[o];
-
-            x = x + z.form_length((char)key_a[o]);
         }
         Clipboard.SetDataObject(s1, true);
     }

@@ -42,10 +42,10 @@ public partial class ic_keyboard
                 // back to YYYYMMDD: month and day come first, the year after them
                 string md_s = "M" == z.date_ymd_s ? s.Substring(0, 4) : s.Substring(2, 2) + s.Substring(0, 2);
                 s = s.Substring(4, 4) + md_s + s.Substring(8);
-                s.CopyTo(0, today_c8, 0, 8);
+                s.CopyTo(0, date_c8, 0, 8);
                 for (int i = 0; i < 8; i++)
                 {
-                    io_a[i] = today_c8[i];
+                    io_a[i] = date_c8[i];
                 }
             }
             DateTime dt;

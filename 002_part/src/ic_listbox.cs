@@ -17,7 +17,7 @@ public class ic_listbox : Form {
 
   private ic_z z;
   private int[] length_max_ix = new int[2];
-  private int x, xl, y, yl, col, length_max, check_cnt;
+  private int x, xl, y, yl, row_cnt, length_max, check_cnt;
   private char check_c;
   private Point point;
 
@@ -305,19 +305,19 @@ public class ic_listbox : Form {
     }
     // At most 22 rows are shown. Two extra character widths are added when the list must scroll.
     if (i > 21) {
-      col = 22;
+      row_cnt = 22;
       xl += z.x_font * 2;
     } else {
-      col = i;
+      row_cnt = i;
     }
 
     y = z.y_font;
-    yl = z.y_font * col;
+    yl = z.y_font * row_cnt;
 
     // The list is placed at the right edge unless it would cover the input column and sits too
     // close below the line.
     if (z.X_MAX - length_max > column - z.program_o.scroll_x_offset ||
-        col + 3 < line) {
+        row_cnt + 3 < line) {
       x = z.x_font * z.X_MAX - xl;
     } else {
       x = 0;
