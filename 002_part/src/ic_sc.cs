@@ -33,7 +33,7 @@ public class ic_sc : ScrollableControl
 	private System.ComponentModel.Container components_o;
 	private bool control_b;
 
-	// --- ic_sc.Main ---
+	// ---
 
 	[STAThread]
 	public static int Main(string[] i_arg_sx)
@@ -81,7 +81,7 @@ public class ic_sc : ScrollableControl
 		i_form_o.Load += new System.EventHandler(on_load);
 	}
 
-	// --- ic_sc.Dispose ---
+	// ---
 
 	protected override void Dispose(bool i_b)
 	{
@@ -138,7 +138,7 @@ public class ic_sc : ScrollableControl
 				z.real_test_s = z.test_s;
 			}
 
-			// pre or pain processing
+			// pre or main processing
 			if(fetch_b || z.sw_program == -2)
 			{
 				bool err_b = false;
@@ -233,7 +233,7 @@ public class ic_sc : ScrollableControl
 			}
 			resize(1);
 
-			// Pain processing
+			// Main processing
 			if(0 < z.program_list_o.a.Count)
 			{
 				z.sw_program = 0;
@@ -308,7 +308,7 @@ public class ic_sc : ScrollableControl
 		z.sql_o.sql_close(z.ROLLBACK, 1);
 	}
 
-	// --- ic_sc.on_load ---
+	// ---
 
 	public void on_load(object i_o, EventArgs i_e)
 	{
@@ -528,7 +528,7 @@ public class ic_sc : ScrollableControl
 							z.menu0_s = "ZZZ" + i_arg_sx[i].ToUpper();
 						}
 						// The first character of the prefix must be an uppercase letter A to Z.
-						if((int)'A' > (int)z.menu0_s[0] || (int)'Z' < (int)z.menu0_s[0])
+						if('A' > z.menu0_s[0] || 'Z' < z.menu0_s[0])
 						{
 							z.err_s = "menu0(" + z.menu0_s + ")";
 							end_i = 9;
@@ -540,9 +540,9 @@ public class ic_sc : ScrollableControl
 						z.menu1_s = i_arg_sx[i].Substring(4, 2);
 						// Each two-digit menu level must be 00 to 40, so "41" to "49" and anything
 						// above 4x fail.
-						if((int)'0' > (int)z.menu1_s[0] || (int)'4' < (int)z.menu1_s[0]
-							|| (int)'0' > (int)z.menu1_s[1] || (int)'9' < (int)z.menu1_s[1]
-							|| ((int)'4' == (int)z.menu1_s[0] && (int)'0' != (int)z.menu1_s[1]))
+						if('0' > z.menu1_s[0] || '4' < z.menu1_s[0]
+							|| '0' > z.menu1_s[1] || '9' < z.menu1_s[1]
+							|| ('4' == z.menu1_s[0] && '0' != z.menu1_s[1]))
 						{
 							z.err_s = "menu1(" + z.menu1_s + ")";
 							end_i = 9;
@@ -552,9 +552,9 @@ public class ic_sc : ScrollableControl
 					if(7 < i_arg_sx[i].Length)
 					{
 						z.menu2_s = i_arg_sx[i].Substring(6, 2);
-						if((int)'0' > (int)z.menu2_s[0] || (int)'4' < (int)z.menu2_s[0]
-							|| (int)'0' > (int)z.menu2_s[1] || (int)'9' < (int)z.menu2_s[1]
-							|| ((int)'4' == (int)z.menu2_s[0] && (int)'0' != (int)z.menu2_s[1]))
+						if('0' > z.menu2_s[0] || '4' < z.menu2_s[0]
+							|| '0' > z.menu2_s[1] || '9' < z.menu2_s[1]
+							|| ('4' == z.menu2_s[0] && '0' != z.menu2_s[1]))
 						{
 							z.err_s = "menu2(" + z.menu2_s + ")";
 							end_i = 9;
@@ -564,9 +564,9 @@ public class ic_sc : ScrollableControl
 					if(9 < i_arg_sx[i].Length)
 					{
 						z.menu3_s = i_arg_sx[i].Substring(8, 2);
-						if((int)'0' > (int)z.menu3_s[0] || (int)'4' < (int)z.menu3_s[0]
-							|| (int)'0' > (int)z.menu3_s[1] || (int)'9' < (int)z.menu3_s[1]
-							|| ((int)'4' == (int)z.menu3_s[0] && (int)'0' != (int)z.menu3_s[1]))
+						if('0' > z.menu3_s[0] || '4' < z.menu3_s[0]
+							|| '0' > z.menu3_s[1] || '9' < z.menu3_s[1]
+							|| ('4' == z.menu3_s[0] && '0' != z.menu3_s[1]))
 						{
 							z.err_s = "menu3(" + z.menu3_s + ")";
 							end_i = 9;
@@ -739,12 +739,12 @@ public class ic_sc : ScrollableControl
 		return z.program_o.read_etc();
 	}
 
-	// --- ic_sc.scroll ---
+	// ---
 
 	public void scroll()
 	{
 		int i = 0;
-		int i_scroll_b = 0;
+		int sw_scroll = 0;
 
 		// Do not scroll outside the window
 		if(z.program_o == null || false == z.equal(z.program_o.now_kind_s, "DATA", "START"))
@@ -777,7 +777,7 @@ public class ic_sc : ScrollableControl
 			}
 			if(sw_move == 1)
 			{
-				i_scroll_b = 1;
+				sw_scroll = 1;
 				z.program_o.scroll_y_offset = i;
 				ybar_o.Value = i;
 				z.program_o.record_start_cnt = i;
@@ -810,19 +810,19 @@ public class ic_sc : ScrollableControl
 				{
 					i = 0;
 				}
-				i_scroll_b = 1;
+				sw_scroll = 1;
 				xbar_o.Value = z.program_o.scroll_x_offset = i;
 			}
 		}
 
 		// Paint back
-		if(i_scroll_b == 1)
+		if(sw_scroll == 1)
 		{
 			z.program_o.paint_list_o.on_paint(z);
 		}
 	}
 
-	// --- ic_sc.key_press ---
+	// ---
 
 	private void key_press(object i_o, KeyPressEventArgs i_e)
 	{
@@ -930,7 +930,7 @@ public class ic_sc : ScrollableControl
 			? Keys.Tab : Keys.None, false, 1);
 	}
 
-	// --- ic_sc.key_down ---
+	// ---
 
 	private void key_down(object i_o, PreviewKeyDownEventArgs i_e)
 	{
@@ -951,7 +951,7 @@ public class ic_sc : ScrollableControl
 		caret_set();
 	}
 
-	// --- ic_sc.key_down_single ---
+	// ---
 
 	private void key_down_single(Keys i_keys_o, bool i_shift_b, bool i_control_b, bool i_alt_b)
 	{
@@ -1336,7 +1336,7 @@ public class ic_sc : ScrollableControl
 
 		// One size is used for both axes: the smaller of width per column and half the height per
 		// row, so the grid fits and rows are twice as tall as columns are wide.
-		x_index = ((float)i_e.MarginBounds.Width / (float)z.program_o.form_x_max);
+		x_index = ((float)i_e.MarginBounds.Width / z.program_o.form_x_max);
 		y_index = i_e.MarginBounds.Height / (2f * z.program_o.form_y_max);
 		index = (x_index < y_index) ? x_index : y_index;
 		font_o = new Font(z.font_org_s, index);
@@ -1345,7 +1345,7 @@ public class ic_sc : ScrollableControl
 		try
 		{
 			i_e.Graphics.FillRectangle(z.brush_ox[z.BACKCOLOR],
-				(float)i_e.MarginBounds.Left, (float)i_e.MarginBounds.Top,
+				i_e.MarginBounds.Left, i_e.MarginBounds.Top,
 				(index * z.program_o.form_x_max),
 				(index * 2f * z.program_o.form_y_max));
 		}
@@ -1354,7 +1354,7 @@ public class ic_sc : ScrollableControl
 
 		// Print the screen
 		z.program_o.paint_list_o.on_paint(z, i_e.Graphics, 1, (int)index, 2 * (int)index, font_o,
-			(float)i_e.MarginBounds.Left, (float)(i_e.MarginBounds.Top + 2 * (int)index),
+			i_e.MarginBounds.Left, i_e.MarginBounds.Top + 2 * (int)index,
 			i_e.MarginBounds.Left + index * z.program_o.form_x_max);
 
 		// Print a heading
@@ -1464,7 +1464,7 @@ public class ic_sc : ScrollableControl
 			x_offset = z.program_o.offset_x(y_mouse_down);
 
 			{
-				int postion_i;
+				int position_i;
 
 				// Acquire target character data
 				for(int i = 0; i < z.program_o.paint_list_o.paint_a.Count; i++)
@@ -1483,10 +1483,10 @@ public class ic_sc : ScrollableControl
 						&& (z.mouse_paint_o.x + z.mouse_paint_o.length - x_offset) > x_mouse_down)
 					{
 						z.sw_mouse = 3;
-						postion_i = x_mouse_down - z.mouse_paint_o.x + x_offset;
-						x_mouse_down -= z.form_position_code(z.mouse_paint_o.data_s, postion_i);
-						postion_i = x_mouse_down - z.mouse_paint_o.x + x_offset;
-						x_mouse_stop = x_mouse_start = z.form_position(z.mouse_paint_o.data_s, postion_i);
+						position_i = x_mouse_down - z.mouse_paint_o.x + x_offset;
+						x_mouse_down -= z.form_position_code(z.mouse_paint_o.data_s, position_i);
+						position_i = x_mouse_down - z.mouse_paint_o.x + x_offset;
+						x_mouse_stop = x_mouse_start = z.form_position(z.mouse_paint_o.data_s, position_i);
 						break;
 					}
 				}
@@ -1500,7 +1500,7 @@ public class ic_sc : ScrollableControl
 		}
 	}
 
-	// --- ic_sc.mouse_copy ---
+	// ---
 
 	private void mouse_copy(int i_x)
 	{
@@ -1567,7 +1567,7 @@ public class ic_sc : ScrollableControl
 		{}
 	}
 
-	// --- ic_sc.mouse_up ---
+	// ---
 
 	private void mouse_up(object i_o, MouseEventArgs i_e)
 	{
@@ -1878,7 +1878,7 @@ public class ic_sc : ScrollableControl
 		return(1);
 	}
 
-	// --- ic_sc.resize ---
+	// ---
 
 	public void resize(int i_sw)
 	{
@@ -1977,7 +1977,7 @@ public class ic_sc : ScrollableControl
 		}
 	}
 
-	// --- ic_sc.ybar ---
+	// ---
 
 	private void ybar(object i_o, ScrollEventArgs i_e)
 	{
@@ -1985,7 +1985,7 @@ public class ic_sc : ScrollableControl
 		z.program_o.scroll_y(ybar_o.Value + 1, 2);
 	}
 
-	// --- ic_sc.xbar ---
+	// ---
 
 	private void xbar(object i_o, ScrollEventArgs i_e)
 	{
@@ -1994,7 +1994,7 @@ public class ic_sc : ScrollableControl
 
 #region Event
 
-	// --- ic_sc.OnResize ---
+	// ---
 
 	protected override void OnResize(EventArgs i_e)
 	{
@@ -2005,7 +2005,7 @@ public class ic_sc : ScrollableControl
 		}
 	}
 
-	// --- ic_sc.OnPaint ---
+	// ---
 
 	protected override void OnPaint(PaintEventArgs i_e)
 	{
@@ -2046,7 +2046,7 @@ public class ic_sc : ScrollableControl
 		}
 	}
 
-	// --- ic_sc.program ---
+	// ---
 
 	public int program(string i_s)
 	{
@@ -2090,7 +2090,7 @@ public class ic_sc : ScrollableControl
 		return(0);
 	}
 
-	// --- ic_sc.OnLostFocus ---
+	// ---
 
 	protected override void OnLostFocus(EventArgs i_e)
 	{
@@ -2115,7 +2115,7 @@ public class ic_sc : ScrollableControl
 		{}
 	}
 
-	// --- ic_sc.OnGotFocus ---
+	// ---
 
 	protected override void OnGotFocus(EventArgs i_e)
 	{
@@ -2133,7 +2133,7 @@ public class ic_sc : ScrollableControl
 
 #region Menu
 
-	// --- ic_sc.context_menu ---
+	// ---
 
 	private void context_menu()
 	{
@@ -2224,35 +2224,35 @@ public class ic_sc : ScrollableControl
 		ContextMenu = menu_o;
 	}
 
-	// --- ic_sc.help ---
+	// ---
 
 	private void help(object o, EventArgs e_o)
 	{
 		help();
 	}
 
-	// --- ic_sc.menu ---
+	// ---
 
 	private void menu(object o, EventArgs e_o)
 	{
 		menu();
 	}
 
-	// --- ic_sc.prog ---
+	// ---
 
 	private void prog(object o, EventArgs e_o)
 	{
 		prog();
 	}
 
-	// --- ic_sc.job ---
+	// ---
 
 	private void job(object o, EventArgs e_o)
 	{
 		job();
 	}
 
-	// --- ic_sc.scroll_y_page_up ---
+	// ---
 
 	private void scroll_y_page_up(object o, EventArgs e_o)
 	{
@@ -2260,7 +2260,7 @@ public class ic_sc : ScrollableControl
 		caret_set();
 	}
 
-	// --- ic_sc.scroll_y_page_down ---
+	// ---
 
 	private void scroll_y_page_down(object o, EventArgs e_o)
 	{
@@ -2268,7 +2268,7 @@ public class ic_sc : ScrollableControl
 		caret_set();
 	}
 
-	// --- ic_sc.scroll_y_line_up ---
+	// ---
 
 	private void scroll_y_line_up(object o, EventArgs e_o)
 	{
@@ -2276,7 +2276,7 @@ public class ic_sc : ScrollableControl
 		caret_set();
 	}
 
-	// --- ic_sc.scroll_y_line_down ---
+	// ---
 
 	private void scroll_y_line_down(object o, EventArgs e_o)
 	{
@@ -2284,42 +2284,42 @@ public class ic_sc : ScrollableControl
 		caret_set();
 	}
 
-	// --- ic_sc.scroll_x_page_up ---
+	// ---
 
 	private void scroll_x_page_up(object o, EventArgs e_o)
 	{
 		z.program_o.scroll_x_page_up();
 	}
 
-	// --- ic_sc.scroll_x_page_down ---
+	// ---
 
 	private void scroll_x_page_down(object o, EventArgs e_o)
 	{
 		z.program_o.scroll_x_page_down();
 	}
 
-	// --- ic_sc.scroll_x_line_up ---
+	// ---
 
 	private void scroll_x_line_up(object o, EventArgs e_o)
 	{
 		z.program_o.scroll_x_line_up();
 	}
 
-	// --- ic_sc.scroll_x_line_down ---
+	// ---
 
 	private void scroll_x_line_down(object o, EventArgs e_o)
 	{
 		z.program_o.scroll_x_line_down();
 	}
 
-	// --- ic_sc.copy ---
+	// ---
 
 	private void copy(object o, EventArgs e_o)
 	{
 		copy();
 	}
 
-	// --- ic_sc.paste ---
+	// ---
 
 	private void paste(object o, EventArgs e_o)
 	{
@@ -2327,21 +2327,21 @@ public class ic_sc : ScrollableControl
 		caret_set();
 	}
 
-	// --- ic_sc.print ---
+	// ---
 
-	private void print(object s, EventArgs e_o)
+	private void print(object o, EventArgs e_o)
 	{
 		print();
 	}
 
-	// --- ic_sc.ime_on ---
+	// ---
 
 	private void ime_on(object o, EventArgs e_o)
 	{
 		z.sc_o.ImeMode = ImeMode.On;
 	}
 
-	// --- ic_sc.ime_off ---
+	// ---
 
 	private void ime_off(object o, EventArgs e_o)
 	{
@@ -2358,10 +2358,8 @@ public class ic_sc : ScrollableControl
 			PrintDocument document_o = new PrintDocument();
 			PrintDialog dialog_o = new PrintDialog();
 			dialog_o.Document = document_o;
-			DialogResult result_o = dialog_o.ShowDialog();
-
 			// Print screen
-			if(result_o == DialogResult.OK)
+			if(dialog_o.ShowDialog() == DialogResult.OK)
 			{
 				document_o.PrintPage += new PrintPageEventHandler(print);
 				document_o.Print();
@@ -2377,7 +2375,7 @@ public class ic_sc : ScrollableControl
 
 #region Timer
 
-	// --- ic_sc.timer ---
+	// ---
 
 	public void timer(int i_i)
 	{
@@ -2400,7 +2398,7 @@ public class ic_sc : ScrollableControl
 		}
 	}
 
-	// --- ic_sc.timer_udp ---
+	// ---
 
 	public void timer_udp()
 	{
@@ -2409,7 +2407,7 @@ public class ic_sc : ScrollableControl
 		timer_udp_o.Start();
 	}
 
-	// --- ic_sc.on_timer ---
+	// ---
 
 	private void on_timer(object i_o, System.Timers.ElapsedEventArgs i_e)
 	{
@@ -2428,7 +2426,7 @@ public class ic_sc : ScrollableControl
 		this.Refresh();
 	}
 
-	// --- ic_sc.on_timer_udp ---
+	// ---
 
 	private void on_timer_udp(object i_o, System.Timers.ElapsedEventArgs i_e)
 	{
