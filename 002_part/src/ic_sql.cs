@@ -136,7 +136,7 @@ public class ic_sql
    /// </summary>
    public int sql(ArrayList a_o,string i_option_s,
                   string i_real_s,string i_usr_s,string i_permission_s,string i_sql_s,
-                  string i_file_s,string i_add_s,string i_encording_s) {
+                  string i_file_s,string i_add_s,string i_encoding_s) {
       // LOGIN (SQL_FILE and SQL_FILE2 pass it here) is the user's own login id, or the
       // administrator when none is set, with no real/test part.
       if ("LOGIN" == i_usr_s) {
@@ -160,8 +160,7 @@ public class ic_sql
       }
 
       z.trace(0,"sql("+login_id_s+"):"+i_sql_s) ;
-      string s = i_option_s.ToUpper();
-      if (String.Empty == i_sql_s && s.StartsWith("SQL")) {
+      if (String.Empty == i_sql_s && i_option_s.ToUpper().StartsWith("SQL")) {
          z.err_s = "SQL IS NULL" ;
          return(9) ;
       }
@@ -212,7 +211,7 @@ public class ic_sql
       return sql_d(a_o,i_option_s,login_id_s,
                    String.Empty==real_s?z.program_o.login_password_s
                                 :ic_password.pwddb(real_s=="REAL"?z.password_real_s:z.password_test_s,"_PASSWORD_"+real_s,z,"OUT"), 
-                   i_sql_s,i_file_s,i_add_s,i_encording_s);
+                   i_sql_s,i_file_s,i_add_s,i_encoding_s);
    }
    /// <summary>
    /// Works only because sql_time always returns at least 8 characters, including the 16-character
@@ -291,8 +290,8 @@ public class ic_sql
       string tmp_s = String.Empty ;
       for (icx=0 ; icx<i_sx.Length ; icx=icx+type_count) {
          ArrayList sub_a = new ArrayList();
+         string length1_s = String.Empty ;
          string length2_s = String.Empty ;
-         string check3_s = String.Empty ;
          if (String.Empty != i_k_s) {
             // In key mode each column name is appended to the key list before its group is
             // validated, so on an error the list may already hold the failing name.
@@ -319,9 +318,9 @@ public class ic_sql
                   return 5 ;
                }
                tmp_s      = (string)sub_a[0] ;
-               length2_s  = (string)sub_a[1] ;
-               check3_s = (string)sub_a[2] ;
-               o_sql_s = o_sql_s+sep_s+define(ref sub_a,i_sx[icx].Trim(),tmp_s,length2_s,check3_s,"*","*");
+               length1_s  = (string)sub_a[1] ;
+               length2_s = (string)sub_a[2] ;
+               o_sql_s = o_sql_s+sep_s+define(ref sub_a,i_sx[icx].Trim(),tmp_s,length1_s,length2_s,"*","*");
                sep_s = "," ;
                continue ;
             }
@@ -330,7 +329,7 @@ public class ic_sql
                // database's NCHAR type with that length, in a 2-token group.
                if (z.to_int(ref tmp_int,tmp_s,'0') == 0) {
                   tmp_s    = z.db_o.sql_nchar_s ;
-                  length2_s = icx+1 >= i_sx.Length ? "0" : i_sx[icx+1].Trim() ;
+                  length1_s = icx+1 >= i_sx.Length ? "0" : i_sx[icx+1].Trim() ;
                }
             }
          }
@@ -351,16 +350,16 @@ public class ic_sql
                z.err_s = "define("+table_name_s+")["+icx+"]not digit or zero("+i_sx[icx+2].Trim()+")" ;
                return 5 ;
             }
-            length2_s = i_sx[icx+2].Trim() ;
+            length1_s = i_sx[icx+2].Trim() ;
          }
          if (3 < type_count) {
             if (z.to_int(ref tmp_int,i_sx[icx+3].Trim(),'+') != 0) {
                z.err_s = "define("+table_name_s+")["+icx+"]not digit("+i_sx[icx+3].Trim()+")" ;
                return 5 ;
             }
-            check3_s = i_sx[icx+3].Trim() ;
+            length2_s = i_sx[icx+3].Trim() ;
          }
-         o_sql_s = o_sql_s+sep_s+define(ref sub_a,i_sx[icx].Trim(),tmp_s,length2_s,check3_s,"*","*");
+         o_sql_s = o_sql_s+sep_s+define(ref sub_a,i_sx[icx].Trim(),tmp_s,length1_s,length2_s,"*","*");
          sep_s = "," ;
       }
       return 0 ;
@@ -375,7 +374,7 @@ public class ic_sql
       string unique_s = String.Empty ;
       define_table(i_table_s,i_usr_s) ;
       string c2_s = String.Empty ;
-      string digit_s = "CREATE TABLE "+i_table_s+"(" ;
+      string sql_s = "CREATE TABLE "+i_table_s+"(" ;
       types_a.Clear() ;
       int a = 0 ;
       int icx ;
@@ -383,11 +382,11 @@ public class ic_sql
          if (String.Empty != (string)table_a[a+ZZZZ_DEFAULT]) {
             key_s = key_s+(String.Empty==key_s?String.Empty:",")+(string)table_a[a];
          }
-         digit_s = digit_s+c2_s+define(ref types_a,(string)table_a[a+ZZZZ_DATA_NAME],(string)table_a[a+ZZZZ_DEFAULT_TYPE],(string)table_a[a+ZZZZ_DEFAULT_LENGTH1],(string)table_a[a+ZZZZ_DEFAULT_LENGTH2],(string)table_a[a+ZZZZ_DEFAULT],(string)table_a[a+ZZZZ_NULL]);
+         sql_s = sql_s+c2_s+define(ref types_a,(string)table_a[a+ZZZZ_DATA_NAME],(string)table_a[a+ZZZZ_DEFAULT_TYPE],(string)table_a[a+ZZZZ_DEFAULT_LENGTH1],(string)table_a[a+ZZZZ_DEFAULT_LENGTH2],(string)table_a[a+ZZZZ_DEFAULT],(string)table_a[a+ZZZZ_NULL]);
          c2_s = "," ;
       }
-      digit_s = digit_s+")" ;
-      if ((icx = sql_usr(digit_s,i_usr_s)) != 0) {
+      sql_s = sql_s+")" ;
+      if ((icx = sql_usr(sql_s,i_usr_s)) != 0) {
          return icx;
       }
       key_s = String.Empty ;
@@ -419,13 +418,11 @@ public class ic_sql
    /// loops depend on that order.
    /// </summary>
    private int get_index(string i_usr_s) {
-      int    icx = 0 ;
       string sql_s = link_set("SELECT ZZZZ_IX,ZZZZ_NO,ZZZZ_DATA_NAME FROM",
                               table_top_sys_s+"ZZZZ_SYS_"+table_mast_work_s+"_"+table_permission_s+"_INDEX_VIEW",
                               "XX",
                               "WHERE ZZZZ_NAME='"+table_name_s.Replace("'","''")+"'")+" ORDER BY ZZZZ_IX,ZZZZ_NO" ;
-      icx = sql(index_a,"SQL",z.real_test_s,i_usr_s,String.Empty,sql_s,String.Empty,String.Empty,String.Empty);
-      return icx ;
+      return sql(index_a,"SQL",z.real_test_s,i_usr_s,String.Empty,sql_s,String.Empty,String.Empty,String.Empty);
    }
    /// <summary>
    /// On "M", a four-part name server.db.schema.object is wrapped in OPENQUERY, with quotes doubled
@@ -433,10 +430,10 @@ public class ic_sql
    /// DB.DBO.V XX ...') AS XX. An empty database part drops its dot.
    /// </summary>
    public string link_set(string i_2_s,string i_3_s,string i_4_s,string i_5_s) {
-      string[] spare = i_3_s.Split('.') ;
-      if ("M" == z.db_s && spare.Length == 4) {
-         return "SELECT * FROM OPENQUERY("+spare[0]+",'"+
-                (i_2_s+" "+spare[1]+(String.Empty==spare[1]?String.Empty:".")+spare[2]+"."+spare[3]+" "+i_4_s+" "+i_5_s).Replace("'","''")+
+      string[] part_sx = i_3_s.Split('.') ;
+      if ("M" == z.db_s && part_sx.Length == 4) {
+         return "SELECT * FROM OPENQUERY("+part_sx[0]+",'"+
+                (i_2_s+" "+part_sx[1]+(String.Empty==part_sx[1]?String.Empty:".")+part_sx[2]+"."+part_sx[3]+" "+i_4_s+" "+i_5_s).Replace("'","''")+
                 "') "+(String.Empty==i_4_s?String.Empty:"AS ")+i_4_s ;
       }
       else {
@@ -495,15 +492,15 @@ public class ic_sql
    private int get_table(int i_sw,string i_usr_s) {
       int icx ;
       ArrayList sql_a = new ArrayList() ;
-      int spare = 0 ;
-      string[] spare_ul = table_top_sys_s.Split('.') ;
+      int sw_openquery = 0 ;
+      string[] part_sx = table_top_sys_s.Split('.') ;
       string sql_s ;
-      string spare_sys_s = table_top_sys_s ;
+      string top_sys_s = table_top_sys_s ;
       // A four-part system prefix on "M" is shortened to db.schema., and the whole query is later
       // wrapped in OPENQUERY on the first part.
-      if ("M" == z.db_s && spare_ul.Length == 4) {
-         spare = 1 ;
-         spare_sys_s = spare_ul[1]+(String.Empty==spare_ul[1]?String.Empty:".")+spare_ul[2]+"." ;
+      if ("M" == z.db_s && part_sx.Length == 4) {
+         sw_openquery = 1 ;
+         top_sys_s = part_sx[1]+(String.Empty==part_sx[1]?String.Empty:".")+part_sx[2]+"." ;
       }
       sql_s = "SELECT C.ZZZZ_DATA_NAME,C.ZZZZ_DEFAULT_TYPE"
               +(i_sw != 0
@@ -519,8 +516,8 @@ public class ic_sql
                    +",T.ZZZZ_CHECK,T.ZZZZ_CHECK61,T.ZZZZ_CHECK62,T.ZZZZ_CHECK63,T.ZZZZ_CHECK64,T.ZZZZ_CHECK65,T.ZZZZ_CHECK66"
                    +",T.ZZZZ_DEFAULT_TYPE,T.ZZZZ_DEFAULT_LENGTH1,T.ZZZZ_DEFAULT_LENGTH2"
                  :String.Empty)
-              +" FROM "+spare_sys_s+"ZZZZ_SYS_"+table_mast_work_s+"_"+table_permission_s+"_COLUMN_VIEW  C"
-              +(i_sw != 0 ? " LEFT JOIN "+spare_sys_s+"ZZZZ_SYS_"+table_mast_work_s+"_"+table_permission_s+"_INDEX_VIEW I ON C.ZZZZ_NAME=I.ZZZZ_NAME AND I.ZZZZ_IX='0' AND C.ZZZZ_DATA_NAME=I.ZZZZ_DATA_NAME" : String.Empty)
+              +" FROM "+top_sys_s+"ZZZZ_SYS_"+table_mast_work_s+"_"+table_permission_s+"_COLUMN_VIEW  C"
+              +(i_sw != 0 ? " LEFT JOIN "+top_sys_s+"ZZZZ_SYS_"+table_mast_work_s+"_"+table_permission_s+"_INDEX_VIEW I ON C.ZZZZ_NAME=I.ZZZZ_NAME AND I.ZZZZ_IX='0' AND C.ZZZZ_DATA_NAME=I.ZZZZ_DATA_NAME" : String.Empty)
               +(i_sw == 2 || "P" == z.db_s
                  ? " LEFT JOIN "+m_real_dbo_zzzz()+"_I_DICTIONARY_TABLE T ON T.ZZZZ_LANG='"+z.lang_system_s+"' AND T.ZZZZ_DATA_NAME=C.ZZZZ_DATA_NAME AND T.Z_CANCEL IS NULL"
                    +(z.lang_s==z.lang_system_s
@@ -529,8 +526,8 @@ public class ic_sql
                 : String.Empty)
               +" WHERE C.ZZZZ_NAME='"+table_name_s.Replace("'","''")+"' ORDER BY C.ZZZZ_SEQ" ;
       // The quotes in the whole query are doubled because it is passed as a string literal.
-      if (spare == 1) {
-         sql_s = "SELECT * FROM OPENQUERY("+spare_ul[0]+",'"+sql_s.Replace("'","''")+"')" ;
+      if (sw_openquery == 1) {
+         sql_s = "SELECT * FROM OPENQUERY("+part_sx[0]+",'"+sql_s.Replace("'","''")+"')" ;
       }
       
       if ((icx = sql_dbo_zzzz(sql_a,sql_s)) != 0) {
@@ -582,19 +579,19 @@ public class ic_sql
    public int set_dictionary2(ArrayList i_a,int i,string i_name_s) {
       int    icx ;
       int length_int1 = 0 ;
-      int type2_int = 0 ;
       int length_int2 = 0 ;
-      int ug_int = 0 ;
+      int default_length_int2 = 0 ;
+      int default_length_int1 = 0 ;
       // Must stay in the same order as the ZZZZ_ index constants. The first tag is spelled "NANE"
       // and is used as written.
-      string[] tmp_sx = {"NANE","TABLE_TYPE","TABLE_LENGTH1","TABLE_LENGTH2",
+      string[] tag_sx = {"NANE","TABLE_TYPE","TABLE_LENGTH1","TABLE_LENGTH2",
                          "DEFAULT","NULL","NO","TYPE1","TYPE2","LENGTH1","LENGTH2",
                          "TITLE","MESSAGE",
                          "CHECK","CHECK61","CHECK62","CHECK63","CHECK64","CHECK65",
                          "CHECK66","DICTIONARY_TYPE","DICTIONARY_LENGTH1","DICTIONARY_LENGTH2"} ;
-      string check2_s ;
+      string check1_s ;
       string select_s      = String.Empty ;
-      string select_hi_s   = String.Empty ;
+      string section_s   = String.Empty ;
       string va_s ;
       string key1_s ;
       // CHECK1/CHECK2 keep the six check fields, joined with spaces, as free text.
@@ -657,7 +654,7 @@ public class ic_sql
             //--------------
             // SECTION1 OR 2
             //--------------
-            select_hi_s = va_s+" AND "+(string)table_a[i+ZZZZ_CHECK62]+"='?_DATA?'" ;
+            section_s = va_s+" AND "+(string)table_a[i+ZZZZ_CHECK62]+"='?_DATA?'" ;
          }
       }
       //
@@ -666,17 +663,17 @@ public class ic_sql
       z.to_int(ref length_int1,(string)table_a[i+ZZZZ_LENGTH1],'+') ;
       // The display length is limited by the column length. Example: default 10 with requested 20
       // gives 10, and requested 0 gives 10. For FLOAT only a zero is filled from the default.
-      z.to_int(ref ug_int,(string)table_a[i+ZZZZ_DEFAULT_LENGTH1],'+') ;
+      z.to_int(ref default_length_int1,(string)table_a[i+ZZZZ_DEFAULT_LENGTH1],'+') ;
       if (z.equal((string)table_a[i+ZZZZ_DEFAULT_TYPE],"FLOAT")) {
          // FLOAT
          if (length_int1 == 0) {
-            length_int1 = ug_int ;
+            length_int1 = default_length_int1 ;
          }
       }
       else {
          // DECIMAL,CHAR.DATETIME
-         if (length_int1 > ug_int || length_int1 == 0) {
-            length_int1 = ug_int ;
+         if (length_int1 > default_length_int1 || length_int1 == 0) {
+            length_int1 = default_length_int1 ;
          }
       }
       //
@@ -698,13 +695,13 @@ public class ic_sql
          if ("+" != (string)table_a[i+ZZZZ_TYPE1]) {
             table_a[i+ZZZZ_TYPE1] = "-" ;
          }
-         z.to_int(ref length_int2,(string)table_a[i+ZZZZ_DEFAULT_LENGTH2],'+') ;
-         z.to_int(ref type2_int,(string)table_a[i+ZZZZ_LENGTH2],'+') ;
+         z.to_int(ref default_length_int2,(string)table_a[i+ZZZZ_DEFAULT_LENGTH2],'+') ;
+         z.to_int(ref length_int2,(string)table_a[i+ZZZZ_LENGTH2],'+') ;
          // Decimal scale is capped at the column scale the same way. Example: a scale of 4 on a
          // DECIMAL(9,2) column becomes 2.
-         if (type2_int > length_int2 || type2_int == 0) {
-            type2_int = length_int2 ;
-            table_a[i+ZZZZ_LENGTH2] = String.Empty+type2_int ;
+         if (length_int2 > default_length_int2 || length_int2 == 0) {
+            length_int2 = default_length_int2 ;
+            table_a[i+ZZZZ_LENGTH2] = String.Empty+length_int2 ;
          }
          break ;
       case "FLOAT":
@@ -733,7 +730,7 @@ public class ic_sql
          if (" " == (string)table_a[i+icx]) {
             table_a[i+icx] = String.Empty ;
          }
-         set_table_add(i_a,i_name_s+tmp_sx[icx]+"&"+(string)table_a[i],(string)table_a[i+icx],String.Empty) ;
+         set_table_add(i_a,i_name_s+tag_sx[icx]+"&"+(string)table_a[i],(string)table_a[i+icx],String.Empty) ;
       }
       //
       // FILE CREATE KEY,CREATE
@@ -748,10 +745,10 @@ public class ic_sql
       // FILE CHECK1,CHECK2,SECTION
       //
       if ("CHECK1" == (string)table_a[i+ZZZZ_CHECK]) {
-         check2_s = select_s.Trim();
+         check1_s = select_s.Trim();
       }
       else {
-         check2_s = String.Empty ;
+         check1_s = String.Empty ;
       }
       if (z.equal((string)table_a[i+ZZZZ_CHECK],"CHECK2","LISTBOX1") ||  
           ((string)table_a[i+ZZZZ_CHECK]).StartsWith("LISTBOX2")) {
@@ -760,9 +757,9 @@ public class ic_sql
       else {
          select_s = String.Empty ;
       }
-      set_table_add(i_a,i_name_s+"CHECK1&"+(string)table_a[i+ZZZZ_DATA_NAME],check2_s,String.Empty) ;
+      set_table_add(i_a,i_name_s+"CHECK1&"+(string)table_a[i+ZZZZ_DATA_NAME],check1_s,String.Empty) ;
       set_table_add(i_a,i_name_s+"CHECK2&"+(string)table_a[i+ZZZZ_DATA_NAME],select_s,String.Empty) ;
-      set_table_add(i_a,i_name_s+"SECTION&"+(string)table_a[i+ZZZZ_DATA_NAME],select_hi_s,String.Empty) ;
+      set_table_add(i_a,i_name_s+"SECTION&"+(string)table_a[i+ZZZZ_DATA_NAME],section_s,String.Empty) ;
       //
       // FILE DATA
       //
@@ -774,11 +771,11 @@ public class ic_sql
       set_table_add(i_a,i_name_s+"DATA&"+(string)table_a[i+ZZZZ_DATA_NAME],
                     (string)table_a[i+ZZZZ_DATA_NAME]
                     +"{"+va_s
-                    +"}{"+check2_s+"}{"+select_s+"}{"+(string)table_a[i+ZZZZ_MESSAGE]+"}"+(string)table_a[i+ZZZZ_TITLE],
+                    +"}{"+check1_s+"}{"+select_s+"}{"+(string)table_a[i+ZZZZ_MESSAGE]+"}"+(string)table_a[i+ZZZZ_TITLE],
                     String.Empty);
       set_table_add(i_a,i_name_s+"DATA2&"+(string)table_a[i+ZZZZ_DATA_NAME],
                     "{"+va_s
-                    +"}{"+check2_s+"}{"+select_s+"}{"+(string)table_a[i+ZZZZ_MESSAGE]+"}"+(string)table_a[i+ZZZZ_TITLE],
+                    +"}{"+check1_s+"}{"+select_s+"}{"+(string)table_a[i+ZZZZ_MESSAGE]+"}"+(string)table_a[i+ZZZZ_TITLE],
                     String.Empty);
       set_table_add(i_a,i_name_s+"SET2&&"+(string)table_a[i+ZZZZ_DATA_NAME],
                     (string)table_a[i+ZZZZ_DATA_NAME]
@@ -826,9 +823,9 @@ public class ic_sql
    public int set_dictionary(ArrayList i_a,string i_s) {
       int icx = 0 ;
       int icy ;
-      string[] icy_sx = i_s.Split(',');
-      for (icy=0 ; icy<icy_sx.Length ; icy++) {
-         if ((icx = get_dictionary(icy_sx[icy])) != 0) {
+      string[] name_sx = i_s.Split(',');
+      for (icy=0 ; icy<name_sx.Length ; icy++) {
+         if ((icx = get_dictionary(name_sx[icy])) != 0) {
             return icx ;
          }
          set_dictionary2(i_a,0,"&") ;
@@ -860,10 +857,10 @@ public class ic_sql
       string data_create_s_s = String.Empty ;
       string index_s         = String.Empty ;
       string wk2_s           = String.Empty ;
-      string key_default_key_type_s = String.Empty ;
-      string length_str_s ;
-      string name_str_s ;
-      string nm_s ;
+      string all_type_s = String.Empty ;
+      string kind_s ;
+      string key_mark_s ;
+      string type_s ;
       if (i_name_s == String.Empty) {
          i_name_s = "&" ;
       }
@@ -887,13 +884,13 @@ public class ic_sql
          }
          icz++ ;
          all_s = all_s+(all_s==String.Empty?String.Empty:",")+(string)table_a[icy] ;
-         key_default_key_type_s = type((string)table_a[icy+ZZZZ_DEFAULT_TYPE],
+         all_type_s = type((string)table_a[icy+ZZZZ_DEFAULT_TYPE],
                                        (string)table_a[icy+ZZZZ_DEFAULT_LENGTH1],
                                        (string)table_a[icy+ZZZZ_DEFAULT_LENGTH2]) ;
-         nm_s = type((string)table_a[icy+ZZZZ_DEFAULT_TYPE]) ;
+         type_s = type((string)table_a[icy+ZZZZ_DEFAULT_TYPE]) ;
          // Work names encode the kind in one letter: the scale for DECIMAL, 0 for INT, E for dates,
          // F for FLOAT, X otherwise. Example: AMT as DECIMAL(9,2) gives "W2.AMT".
-         wk2_s = "W"+("DECIMAL"==nm_s?(string)table_a[icy+ZZZZ_DEFAULT_LENGTH2] : "INT"==nm_s?"0":z.equal(nm_s,"DATETIME","DATE","TIMESTAMP")?"E":"FLOAT"==nm_s?"F":"X")+"."+(string)table_a[icy] ;
+         wk2_s = "W"+("DECIMAL"==type_s?(string)table_a[icy+ZZZZ_DEFAULT_LENGTH2] : "INT"==type_s?"0":z.equal(type_s,"DATETIME","DATE","TIMESTAMP")?"E":"FLOAT"==type_s?"F":"X")+"."+(string)table_a[icy] ;
          work_s = work_s+(work_s==String.Empty?String.Empty:",")+wk2_s ;
          data_create_s = create((string)table_a[icy+ZZZZ_DEFAULT_TYPE],(string)table_a[icy+ZZZZ_DEFAULT_LENGTH1],(string)table_a[icy+ZZZZ_DEFAULT_LENGTH2]) ;
          if (String.Empty != (string)table_a[icy+ZZZZ_NO]) {
@@ -902,32 +899,32 @@ public class ic_sql
             index_c = key_c = key_c+1 ;
             key_create_s = key_create_s+(key_create_s==String.Empty?String.Empty:",")
                            +(string)table_a[icy]+data_create_s ;
-            length_str_s           = "KEY_" ;
-            name_str_s             = "K" ;
+            kind_s           = "KEY_" ;
+            key_mark_s             = "K" ;
             key_s = key_s+(key_s==String.Empty?String.Empty:",")+(string)table_a[icy] ;
             work_key_s = work_key_s+(work_key_s==String.Empty?String.Empty:",")+wk2_s ;
          }
          else {
             index_c = data_c = data_c+1 ;
-            length_str_s           = "DATA_" ;
-            name_str_s             = String.Empty ;
+            kind_s           = "DATA_" ;
+            key_mark_s             = String.Empty ;
             data_s = data_s+(data_s==String.Empty?String.Empty:",")+(string)table_a[icy] ;
             data_create_s_s = data_create_s_s+(data_create_s_s==String.Empty?String.Empty:",")+(string)table_a[icy]+data_create_s;
             work_data_s = work_data_s+(work_data_s==String.Empty?String.Empty:",")+wk2_s ;
          }
          set_dictionary2(i_a,icy,i_name_s) ;
-         set_table_add(i_a,i_name_s+"KEY&"+(string)table_a[icy],name_str_s,String.Empty);
+         set_table_add(i_a,i_name_s+"KEY&"+(string)table_a[icy],key_mark_s,String.Empty);
          set_table_add(i_a,i_name_s+"ALL_"+icz,(string)table_a[icy],String.Empty) ;
          set_table_add(i_a,i_name_s+"WORK_"+icz,wk2_s,String.Empty) ;
-         set_table_add(i_a,i_name_s+length_str_s+index_c,(string)table_a[icy],String.Empty);
-         set_table_add(i_a,i_name_s+length_str_s+"KEY_"+index_c,name_str_s,String.Empty);
-         set_table_add(i_a,i_name_s+length_str_s+"CREATE_"+index_c,(string)table_a[icy]+data_create_s,String.Empty);
-         set_table_add(i_a,i_name_s+"ALL_TYPE_"+icz,key_default_key_type_s,String.Empty) ;
+         set_table_add(i_a,i_name_s+kind_s+index_c,(string)table_a[icy],String.Empty);
+         set_table_add(i_a,i_name_s+kind_s+"KEY_"+index_c,key_mark_s,String.Empty);
+         set_table_add(i_a,i_name_s+kind_s+"CREATE_"+index_c,(string)table_a[icy]+data_create_s,String.Empty);
+         set_table_add(i_a,i_name_s+"ALL_TYPE_"+icz,all_type_s,String.Empty) ;
          set_table_add(i_a,i_name_s+"C&"+(string)table_a[icy],(string)table_a[icy]+","+data_create_s.Substring(1),String.Empty);
          set_table_add(i_a,i_name_s+"C2&"+(string)table_a[icy],data_create_s.Substring(1),String.Empty);
-         set_table_add(i_a,i_name_s+"C3&"+(string)table_a[icy],nm_s
-                        +(('C'!=nm_s[0]&&'N'!=nm_s[0]&&'V'!=nm_s[0]&&'D'!=nm_s[0])?String.Empty:"("+(string)table_a[icy+2]
-                           +('D'!=nm_s[0]?String.Empty:","+(string)table_a[icy+3])+")"),String.Empty);
+         set_table_add(i_a,i_name_s+"C3&"+(string)table_a[icy],type_s
+                        +(('C'!=type_s[0]&&'N'!=type_s[0]&&'V'!=type_s[0]&&'D'!=type_s[0])?String.Empty:"("+(string)table_a[icy+ZZZZ_DEFAULT_LENGTH1]
+                           +('D'!=type_s[0]?String.Empty:","+(string)table_a[icy+ZZZZ_DEFAULT_LENGTH2])+")"),String.Empty);
       }
       set_table_add(i_a,i_name_s+"ALL",all_s,String.Empty);
       set_table_add(i_a,i_name_s+"WORK",work_s,String.Empty) ;
@@ -1091,7 +1088,7 @@ public class ic_sql
       else if ("E" == wk_type_s) {
          return "17,,E" ;
       }
-      return ""+i_length_s+",," ;
+      return i_length_s+",," ;
    }
    /// <summary>
    /// Index numbers run from 0 to 9. Index 0 is the primary-key constraint and the others are
