@@ -219,7 +219,7 @@ public class ic_section {
     return z.sql_o.sql_usr(sql_s,usr_s);
   }
 
-  private int prog_edit1(ref string o_s , ref string o_org_s,bool i_b)
+  private int prog_edit1(ref string o_s , ref string o_org_s,bool i_lower_b)
   {
     int i=0;
 
@@ -227,7 +227,7 @@ public class ic_section {
     o_s="";
     if ((i=z.prog_word(ref o_org_s,"}"))==0)
     {
-      i=z.edit(ref o_s,!i_b?o_org_s:o_org_s.ToLower());
+      i=z.edit(ref o_s,!i_lower_b?o_org_s:o_org_s.ToLower());
     }
     edit_s=o_s;
     return i;
@@ -413,7 +413,6 @@ private int set_name(ref ic_data o_data_o,ref string o_kind_s,string i_s)
     ArrayList jump_a=new ArrayList();
     int i=0 ,j=0;
     ic_sql sql_o=z.sql_o;
-    ic_socket socket_o=z.socket_o;
     string sql_s="";
     string name_s="";
     string name1_s="";
@@ -435,7 +434,7 @@ private int set_name(ref ic_data o_data_o,ref string o_kind_s,string i_s)
     int tag_sw=0;
     int archive=0;
     int sw_f=0;
-    int piece=0;
+    int no2=0;
     int gt=0;
     int eq=0;
     int lt=0;
@@ -2216,11 +2215,11 @@ case "RECEIVE"             :
 
   if (0!=sw){goto loop;}
 
-  socket_o.receive_cancel();
+  z.socket_o.receive_cancel();
 
   try
   {
-    piece=Convert.ToInt32(opt1_s);
+    no2=Convert.ToInt32(opt1_s);
   }
   catch(Exception e)
   {
@@ -2228,13 +2227,13 @@ case "RECEIVE"             :
     goto error_out;
   }
 
-  if (1>piece || 99<piece)
+  if (1>no2 || 99<no2)
   {
     z.err_s=cmd_s+"{"+opt1_s+"} Number";
     goto error_out;
   }
 
-  if (z.socket_o.receive(piece.ToString("D2"),z)!=0)
+  if (z.socket_o.receive(no2.ToString("D2"),z)!=0)
   {
     goto error_out;
   }
@@ -2695,7 +2694,7 @@ case "SEND"                :
 
   try
   {
-    piece=Convert.ToInt32(opt1_s);
+    no2=Convert.ToInt32(opt1_s);
   }
   catch(Exception e)
   {
@@ -2703,13 +2702,13 @@ case "SEND"                :
     goto error_out;
   }
 
-  if (1>piece || 99<piece)
+  if (1>no2 || 99<no2)
   {
     z.err_s=cmd_s+"{"+opt1_s+"} Number";
     goto error_out;
   }
 
-  if (z.socket_o.send(piece.ToString("D2"),opt2_s,opt3_s,z)!=0)
+  if (z.socket_o.send(no2.ToString("D2"),opt2_s,opt3_s,z)!=0)
   {
     goto error_out;
   }
@@ -3864,15 +3863,15 @@ if (i_kind_s=="?")
     }//===while
   }//=compute
 
-  private int read(ic_read read_o)
+  private int read(ic_read i_read_o)
   {
     string data1_s="";
     string data_s="";
     int i=0;
-    ArrayList data_sx=new ArrayList();
+    ArrayList csv_a=new ArrayList();
     int m=0;
 
-    i=read_o.read();
+    i=i_read_o.read();
     if (i!=0)
     {
       if (1==i)
@@ -3882,7 +3881,7 @@ if (i_kind_s=="?")
       return 5;
     }
 
-    z.csv_in(data_sx,read_o.data_s,read_o.file_s);
+    z.csv_in(csv_a,i_read_o.data_s,i_read_o.file_s);
 
     while (true)
     {
@@ -3898,9 +3897,9 @@ if (i_kind_s=="?")
           return 9;
         }
 
-        if (m < data_sx.Count)
+        if (m < csv_a.Count)
         {
-          data_s=(string)data_sx[m];
+          data_s=(string)csv_a[m];
         }
         else
         {
@@ -4102,9 +4101,7 @@ if (i_kind_s=="?")
     }
     s1=s1+s3;
 
-    err=z.sql_o.sql_usr(s1,usr_s);
-
-    return err;
+    return z.sql_o.sql_usr(s1,usr_s);
   }//==replace
 
   private int w_data_set(string i_s)
