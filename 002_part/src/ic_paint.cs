@@ -77,7 +77,7 @@ public class ic_paint
 		,       Font     i_font_o
 		,       float    i_left
 		,       float    i_top
-		,       float    i_rigth
+		,       float    i_right
 		)
 	{
 		int     x_start;
@@ -122,12 +122,12 @@ public class ic_paint
 			{
 				x = old_x + i_left;
 				length = end_x - old_x;
-				// On the printer, fills are clipped to the right margin i_rigth.
+				// On the printer, fills are clipped to the right margin i_right.
 				if (i_printer == 1)
 				{
-					if (length + x > i_rigth)
+					if (length + x > i_right)
 					{
-						length = i_rigth - x;
+						length = i_right - x;
 					}
 				}
 				try
@@ -153,9 +153,9 @@ public class ic_paint
 				x = old_x + i_left;
 				if (i_printer == 1)
 				{
-					if (length + x > i_rigth)
+					if (length + x > i_right)
 					{
-						length = i_rigth - x;
+						length = i_right - x;
 					}
 				}
 				try
@@ -178,9 +178,9 @@ public class ic_paint
 		length = i_xx * (this.length + 1) - 1;
 		if (i_printer == 1)
 		{
-			if (length + x > i_rigth)
+			if (length + x > i_right)
 			{
-				length = i_rigth - x;
+				length = i_right - x;
 			}
 		}
 		try

@@ -39,7 +39,7 @@ public class ic_paint_list
 		, Font             i_font_o
 		, float            i_left
 		, float            i_top
-		, float            i_rigth
+		, float            i_right
 		)
 	{
 		float old_xx;
@@ -50,7 +50,7 @@ public class ic_paint_list
 		old_xx = 0;
 		old_yy = 0;
 		old_x  = 0;
-		// Right edge used for row fills: one cell wider per column than i_xx alone.
+		// Right edge used for row fills: one pixel wider per column than i_xx alone.
 		end_x = i_z.program_o.form_x_max * (i_xx + 1);
 		for (int i = 0;i < paint_a.Count;i ++)
 		{
@@ -67,7 +67,7 @@ public class ic_paint_list
 				,       i_font_o
 				,       i_left
 				,       i_top
-				,       i_rigth
+				,       i_right
 				);
 		}
 		// On screen only, rows below the last field up to form_y_max are cleared to the back

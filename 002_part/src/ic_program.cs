@@ -9,7 +9,7 @@ public partial class ic_program
 	private ic_z z;
 	private ic_program previous_o;
 
-	// indices into control_ix
+	// PERSON: index into z.security_a; C_0, C_2, C_ERROR: indices into control_ix
 	public int PERSON = 0;
 	public int C_0 = 0;
 	public int C_2 = 1;

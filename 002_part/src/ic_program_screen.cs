@@ -602,7 +602,7 @@ public partial class ic_program
 		bool esc_b = Keys.Escape == i_keys_o;
 		bool back_b = Keys.Left == i_keys_o || Keys.Up == i_keys_o;
 		int y, x;
-		if((object)d == set_a[0] && "OUTPUT" == program_s && 0 == place(d, out y, out x))
+		if(d == set_a[0] && "OUTPUT" == program_s && 0 == place(d, out y, out x))
 			paint(d, String.Empty, y, x, z.brush('N'));      // the mark leaves its record
 		else
 			show(d);

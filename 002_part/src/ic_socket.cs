@@ -78,20 +78,20 @@ public class ic_socket
     System.Net.Sockets.Socket s_o       = null;
     String  name_s;
     byte[]  b                           = new byte[1026];
-    byte    const_rc                    = (byte)'0';
+    byte    const_ok                    = (byte)'0';
     String  s                           = String.Empty;
     int     rc;
-    int     SEND_SIZE;
+    int     send_size;
     int     port_no;
     int     rc2                         = 0;
     // i_name_s must not be null, because Split is called on it.
-    String[] strAry                     = i_name_s.Split(';');
+    String[] name_sx                     = i_name_s.Split(';');
 
-    b[0] = const_rc;
+    b[0] = const_ok;
 
     for ( ; ; ia++ )
     {
-    name_s = strAry[ia].Trim();
+    name_s = name_sx[ia].Trim();
 
     try
     {
@@ -154,12 +154,12 @@ public class ic_socket
 
         // b holds 1026 bytes. The UTF-8 size of the prefix plus the fields must fit, or Array.Copy
         // throws outside any catch.
-        SEND_SIZE = Encoding.UTF8.GetByteCount( s );
-        Array.Copy(Encoding.UTF8.GetBytes( s ), b, SEND_SIZE);
+        send_size = Encoding.UTF8.GetByteCount( s );
+        Array.Copy(Encoding.UTF8.GetBytes( s ), b, send_size);
 
         try
         {
-          rc = s_o.Send(b, SEND_SIZE, System.Net.Sockets.SocketFlags.None);
+          rc = s_o.Send(b, send_size, System.Net.Sockets.SocketFlags.None);
         }
         catch ( Exception e1 )
         {
@@ -176,7 +176,7 @@ public class ic_socket
 
     if ( rc2 == 0 )
     {
-      if ( ( ia + 1 ) < strAry.Length )
+      if ( ( ia + 1 ) < name_sx.Length )
          continue;
     }
     return rc2;
@@ -412,7 +412,7 @@ public class ic_socket
     String  client_file_s               = String.Empty;
     String  s                           = String.Empty;
     int     rc                          = 0;
-    int     SEND_SIZE;
+    int     send_size;
     int     rc2                         = 0;
 
     send_b[0]                           = const_ok;
@@ -499,12 +499,12 @@ public class ic_socket
                       z.sql_o.sql_time().Substring(8,6) )
                       + s;
 
-      SEND_SIZE = Encoding.UTF8.GetByteCount( s );
-      Array.Copy(Encoding.UTF8.GetBytes( s ), send_b, SEND_SIZE);
+      send_size = Encoding.UTF8.GetByteCount( s );
+      Array.Copy(Encoding.UTF8.GetBytes( s ), send_b, send_size);
 
       try
       {
-        rc   = s_o.Send( send_b, SEND_SIZE, System.Net.Sockets.SocketFlags.None );
+        rc   = s_o.Send( send_b, send_size, System.Net.Sockets.SocketFlags.None );
       }
       catch ( Exception e1 )
       {
@@ -553,12 +553,12 @@ public class ic_socket
         if ( -1 == rc2 )
         {
           s          = "9" + z.err_s;
-          SEND_SIZE  = Encoding.UTF8.GetByteCount( s );
-          Array.Copy(Encoding.UTF8.GetBytes( s ), send_b, SEND_SIZE);
+          send_size  = Encoding.UTF8.GetByteCount( s );
+          Array.Copy(Encoding.UTF8.GetBytes( s ), send_b, send_size);
 
           try
           {
-            s_o.Send( send_b, SEND_SIZE, System.Net.Sockets.SocketFlags.None );
+            s_o.Send( send_b, send_size, System.Net.Sockets.SocketFlags.None );
           }
           catch ( Exception e1 )
           {
