@@ -629,7 +629,7 @@ public partial class ic_program
 			case "_SYSTEM_NAME": return z.system_name_s;
 			case "_DB_SOFT": return z.db_soft_s;
 			case "_INSTANCE": return z.instance_s;
-			case "_SQL_COUNT": return z.sql_count_123.ToString();
+			case "_SQL_COUNT": return z.sql_count.ToString();
 			case "_RECORD_COUNT": return z.db_record_cnt.ToString();
 			case "_COLUMN_COUNT": return z.db_column_cnt.ToString();
 			case "_OUTPUT_RECORD_COUNT": return output_record_cnt.ToString();

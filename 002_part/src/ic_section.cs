@@ -1469,7 +1469,7 @@ case "SQL":
   if (0!=sw){goto loop;}
 
   err=sql_o.sql_usr(opt1_s,usr_s);
-  z.sql_count_123=z.db_affected_cnt;
+  z.sql_count=z.db_affected_cnt;
   goto in_out;
 /////////////////////
 
@@ -2043,7 +2043,7 @@ case "SQL_REAL_TEST"       :
   {
     goto in_out;
   }
-  z.sql_count_123=z.db_affected_cnt;
+  z.sql_count=z.db_affected_cnt;
 
   if ("REAL"==z.test_s && "REAL"==z.real_test_s)
   {

@@ -159,7 +159,7 @@ public class ic_z
     public int timer;
     public int sw_beep;  public int sw_beep_udp;
     public int sql_limit;        //  1画面の入力件数
-    public int sw_refresh;       public int sql_count_123;
+    public int sw_refresh;       public int sql_count;
     public ic_sql sql_o;    //  C_SQL関係
 
     public int sw_err;  public int sw_exit;  public int split_count;
